@@ -1,0 +1,21 @@
+using UnityEngine;
+
+public class VisgoTrigger : MonoBehaviour {
+    private VisgoDoDiabo visgoDoDiabo;
+    [SerializeField]
+    public SpriteRenderer birdFakeSprite;
+
+    private void Start() {
+        visgoDoDiabo = GetComponentInParent<VisgoDoDiabo>();
+        birdFakeSprite.enabled = false;
+    }
+    private void OnTriggerEnter2D(Collider2D coll) {
+        if (coll.CompareTag("Projectile")) {
+            visgoDoDiabo.PlayAtack(1.5f);
+            BallDamage aux = coll.GetComponent<BallDamage>();
+            birdFakeSprite.sprite = aux.damageSprite;
+            aux.StartCoroutine("KillAfter", 0);
+            birdFakeSprite.enabled = true;
+        }
+    }
+}

@@ -1,0 +1,122 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class Gaiola : MonoBehaviour {
+    [SerializeField]
+    public int scoreValue;
+
+    public GameObject sprites;
+    private AudioSource audioGaiola;
+
+    private GameManager GM;
+
+    [SerializeField]
+    public float maxImpact;
+
+    [Header("Anula bird na colisao")] public bool stopBird;
+    [Header("Opcao som ao coldir")] public bool withCollideSound;
+
+    private void Awake() {
+        scoreValue = 2000;
+        maxImpact = 5f;
+        stopBird = false;
+        withCollideSound = true;
+        audioGaiola = GetComponent<AudioSource>();
+    }
+
+    private void Start() {
+        GM = GameManager.instance;
+
+        if (GetComponent<GaiolaDiabreteControll>() != null) {
+            withCollideSound = false;
+        }
+    }
+    private void OnCollisionEnter2D(Collision2D coll) {
+        if (coll.transform.CompareTag("Projectile")) {
+            if (stopBird) {
+                BallDamage ball = coll.transform.GetComponent<BallDamage>();
+                ball.StartCoroutine("KillAfter", 0);
+            }
+            DisableGaiola();
+            PlayAudioResources("GaiolaExplode");
+        } else if (withCollideSound) {
+            if (coll.relativeVelocity.magnitude > 2) {
+                PlayAudioResources("GaiolaCollide");
+            }
+
+        }
+
+        if (coll.transform.CompareTag("Structure") || coll.transform.CompareTag("Ground")) {
+            if (coll.relativeVelocity.magnitude > maxImpact) {
+                DisableGaiola();
+                PlayAudioResources("GaiolaExplode");
+            }
+        }
+    }
+
+    private void DisableGaiola() {
+        Rigidbody2D body = GetComponent<Rigidbody2D>();
+        if (body.simulated) {
+            body.simulated = false;
+            sprites.SetActive(false);
+            GetComponentInChildren<ParticleSystem>().Play();
+            GM.SetCurrentScore(scoreValue);
+            StartCoroutine("DestroyAfter");
+        }
+    }
+
+    private IEnumerator DestroyAfter() {
+        yield return new WaitForSeconds(2f);
+        Destroy(this.gameObject);
+    }
+
+
+    public void PlayAudioResources(string audioName) {
+        string path = "Sounds\\Gaiola\\" + audioName;
+        AudioClip aux = Resources.Load(path, typeof(AudioClip)) as AudioClip;
+        audioGaiola.clip = aux;
+        audioGaiola.Play();
+    }
+
+}
+
+
+[RequireComponent(typeof(Collider2D))]
+[RequireComponent(typeof(Gaiola))]
+public class GaiolaDiabreteControll : MonoBehaviour {
+
+    [Header("Diabretes na gaiola")]
+    public GameObject[] diabretes;
+
+    private Diabrete diabrete;
+    private Gaiola gaiola;
+
+    private void Start() {
+        gaiola = GetComponent<Gaiola>();
+    }
+
+    private void OnCollisionEnter2D(Collision2D coll) {
+        if (coll.transform.CompareTag("Projectile")) {
+            SetDiabrete();
+        } else if (coll.transform.CompareTag("Structure") || coll.transform.CompareTag("Ground")) {
+            if (coll.relativeVelocity.magnitude > gaiola.maxImpact) {
+                SetDiabrete();
+            }
+        }
+    }
+
+    private void SetDiabrete() {
+        if (diabretes.Length > 0 && GameManager.instance.gameState == GameState.PLAYING) {
+            foreach (GameObject dia in diabretes) {
+                if (dia.GetComponent<Diabrete>() != null) {
+                    diabrete = dia.GetComponent<Diabrete>();
+                    diabrete.IsFree = true;
+                    diabrete.ChangeParametersInFree();
+                }
+            }
+        }
+    }
+
+
+}

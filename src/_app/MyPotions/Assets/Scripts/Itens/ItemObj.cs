@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class ItemObj : MonoBehaviour
+{
+    public int itemId;
+    public Color colorThumb;
+}
