@@ -2,6 +2,8 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
+public enum FofoBodyPart { Cabeca, Pata, Lombo }
+
 public class Fofo : MonoBehaviour {
     [SerializeField]
     public GameObject sleepSprite;

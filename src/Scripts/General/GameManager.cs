@@ -18,17 +18,32 @@ public enum CatapultState
 OFF,
 WAIT_PULL,
 PULLING,
+IN_LAUNCH,
 LAUNCHED,
 }
 
 public enum ProjectileState
 {
 IDLE,
+FLYING,
 IN_CONTACT,
+COLLIDED,
 KILL, 
+DIE,
 BACK_TO_CATAPULT
 }
 
+public enum CurrentProjectileState
+{
+IDLE,
+WAIT_IN_CATAPULT = IDLE,
+IN_CATAPULT,
+FLYING,
+COLLIDED,
+DIE
+}
+
+[DefaultExecutionOrder(-100)]
 public class GameManager : MonoBehaviour
 {
 
