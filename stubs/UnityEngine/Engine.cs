@@ -56,7 +56,7 @@ namespace UnityEngine {
         static float fixedTime;
         static string sceneToLoad;
 
-        public static int frameCount;
+        public static int frameCount, scenesLoaded;
         public static string sceneName;
         public static Dictionary<string, int> layers = new Dictionary<string, int> { { "Default", 0 } };
         public static List<Exception> exceptions = new List<Exception>();
@@ -105,6 +105,7 @@ namespace UnityEngine {
             foreach (GameObject go in objects.Where(g => !g.transform.root.gameObject.keep).ToList())
                 DestroyNow(go);
             sceneName = name;
+            scenesLoaded++;
             Build(scenes[name]);
         }
 
