@@ -54,6 +54,7 @@ public static class PlayHost {
         if (words.Length == 0)
             return;
         int loaded = Engine.scenesLoaded;
+        bool paused = PauseClipPlaying();
         switch (words[0]) {
             case "tap": Tap(words[1]); break;
             case "touch":
@@ -65,11 +66,19 @@ public static class PlayHost {
             case "quit": Engine.Quit(); Console.WriteLine("bye"); break;
             default: Console.WriteLine(Help); break;
         }
+        if (!paused && PauseClipPlaying())
+            UnityEngine.Object.FindObjectOfType<PauseScript>().gameObject.SendMessage("PauseEnventAnim");
         while (Engine.scenesLoaded != loaded) {
             loaded = Engine.scenesLoaded;
             Console.WriteLine("scene " + Engine.sceneName);
             Engine.Frame(Time.fixedDeltaTime);
         }
+    }
+
+    // the pause clip: when it has played, its event reaches PauseScript
+    static bool PauseClipPlaying() {
+        PauseScript pause = UnityEngine.Object.FindObjectOfType<PauseScript>();
+        return pause != null && pause.GetComponent<Animator>().GetBool("pause");
     }
 
     static void Touch(string[] words) {

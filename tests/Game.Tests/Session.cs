@@ -26,6 +26,13 @@ public static class Session {
         return Do("touch -20 -4", $"drag {x} {y}", "release");
     }
 
+    // runs frames until the condition holds (at most the given seconds)
+    public static void WaitUntil(System.Func<bool> condition, float seconds = 10f) {
+        for (float t = 0; t < seconds && !condition(); t += Time.fixedDeltaTime)
+            Engine.Frame(Time.fixedDeltaTime);
+        Assert.True(condition());
+    }
+
     public static T Find<T>(string name = null) where T : Component {
         return Object.FindObjectsOfType<T>().First(c => name == null || c.name == name);
     }
