@@ -319,7 +319,7 @@ public static class Scenes {
     static void InventoryPrefabs() {
         GameObject slot = Obj("Slot");
         Add<Slot>(slot, s => {
-            s.slotInfo = new SlotInfo { maxAmount = 5 };
+            s.slotInfo = new SlotInfo();
             s.itemImage = Add<Image>(Obj("ItemImage", slot.transform));
             s.textAmount = Txt("Amount", slot.transform);
             s.button = Add<Button>(slot);

@@ -29,10 +29,10 @@ public class SpellTrail : MonoBehaviour {
     }
 
     private void StartComponents(){
-        TrailRenderer trail = GetComponentInChildren<TrailRenderer>();
+        TrailRenderer trail = GetComponentInChildren<TrailRenderer>(true);
         trail.startColor = itemDb.thumbColor;
 
-        ParticleSystem ps = GetComponentInChildren<ParticleSystem>();
+        ParticleSystem ps = GetComponentInChildren<ParticleSystem>(true);
         var psMain = ps.main;
         psMain.startColor = itemDb.thumbColor;
 
