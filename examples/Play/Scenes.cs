@@ -236,6 +236,18 @@ public static class Scenes {
                 Engine.RegisterResource("Mundo" + w + "\\Level" + l, Level(w, l));
         }
         InventoryPrefabs();
+
+        GameObject killer = Obj("MandragoraKiller", null, 0, 0, "Mandragora");
+        Circle(killer, 40f, true);
+        Body(killer, RigidbodyType2D.Kinematic);
+        Engine.RegisterResource("ItensDeCena\\Mandragora\\MandragoraKiller", killer);
+        for (int i = 1; i <= 3; i++) {
+            GameObject owl = Obj("OwlFly0" + i);
+            Sprite(owl);
+            Add<Animator>(owl);
+            Add<OwlFlying>(owl);
+            Engine.RegisterResource("ItensDeCena\\OwlFly0" + i, owl);
+        }
     }
 
     static GameObject Backs(int world) {

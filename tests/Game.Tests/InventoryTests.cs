@@ -34,6 +34,8 @@ public class InventoryTests {
         Assert.Contains("scene Play", Do("tap Pause", "tap Pause") + LoseAndRestart());
         Assert.Equal("inventory: Potion.0 Blue potion x6  Spell.0 Leviosa x3  Spell.1 Bombarda x3", Slots());
         Assert.Equal(new[] { 6, 3, 3 }, Inventory.slotInfoMatrix.Cast<SlotInfo>().Where(s => !s.isEmpty).Select(s => s.amount));
+        Do("menu Bombard", "quit");
+        Assert.Contains("\"itemId\":5,\"amount\":6", PlayerPrefs.GetString("inventory"));
         NoErrors();
     }
 

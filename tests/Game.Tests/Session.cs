@@ -37,6 +37,31 @@ public static class Session {
         return Object.FindObjectsOfType<T>().First(c => name == null || c.name == name);
     }
 
+    // builds objects as a level prefab holds them: Awake once all is set
+    public static void Prop(System.Action build) {
+        Engine.Build(build);
+    }
+
+    // what the physics sends when two objects begin to touch
+    public static void Collide(GameObject a, GameObject b, float speed = 5f) {
+        Send(a, "OnCollisionEnter2D", new Collision2D { collider = b.GetComponent<Collider2D>(), relativeVelocity = new Vector2(speed, 0) });
+        Send(b, "OnCollisionEnter2D", new Collision2D { collider = a.GetComponent<Collider2D>(), relativeVelocity = new Vector2(-speed, 0) });
+    }
+
+    public static void Enter(GameObject trigger, GameObject other) {
+        Send(trigger, "OnTriggerEnter2D", other.GetComponent<Collider2D>());
+        Send(other, "OnTriggerEnter2D", trigger.GetComponent<Collider2D>());
+    }
+
+    static void Send(GameObject to, string message, object argument) {
+        foreach (MonoBehaviour behaviour in to.GetComponents<MonoBehaviour>())
+            Engine.Call(behaviour, message, argument);
+    }
+
+    public static GameObject BirdObject(int index) => GM.GetBirdTransform(index).gameObject;
+
+    public static bool Dead(int bird) => GM.GetBirdTransform(bird).GetComponent<BirdStateManager>().currentProjectileState == CurrentProjectileState.DIE;
+
     public static GameManager GM => GameManager.instance;
 
     public static void NoErrors() {
