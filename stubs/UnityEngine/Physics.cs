@@ -13,13 +13,23 @@ namespace UnityEngine {
     }
 
     public class Rigidbody2D : Component {
-        public RigidbodyType2D bodyType = RigidbodyType2D.Dynamic;
+        RigidbodyType2D type = RigidbodyType2D.Dynamic;
         public bool simulated = true;
         public float gravityScale = 1f;
         public float mass = 1f;
         public float drag;
         public Vector2 velocity;
         [NonSerialized] internal Vector2 force;
+
+        // a static body does not move: it keeps no velocity
+        public RigidbodyType2D bodyType {
+            get { return type; }
+            set {
+                type = value;
+                if (value == RigidbodyType2D.Static)
+                    velocity = Vector2.zero;
+            }
+        }
 
         public bool isKinematic {
             get { return bodyType == RigidbodyType2D.Kinematic; }
