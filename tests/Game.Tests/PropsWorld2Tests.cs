@@ -160,4 +160,159 @@ public class PropsWorld2Tests {
         Assert.True(road == null);
         NoErrors();
     }
+
+    [Fact]
+    public void LevelNinesSwitchFreesTheTowersAndTheShieldBreaks() {
+        Play();
+        GameObject button = null, left = null, right = null, motor = null, shield = null, kill = null;
+        Prop(() => {
+            left = Thing("TowerLeft", -2, 0);
+            right = Thing("TowerRight", 2, 0);
+            motor = Thing("Motor", 0, 3, null, RigidbodyType2D.Kinematic);
+            Add<MotorM2L9>(motor);
+            button = Thing("Switch", 0, 0);
+            Add<InterruptorM2L9>(button, i => {
+                i.bodyTorreDir = right.GetComponent<Rigidbody2D>();
+                i.bodyTorreEsq = left.GetComponent<Rigidbody2D>();
+                i.motor = motor;
+            });
+            shield = Thing("GreenShield", 5, 0);
+            Add<ProtecaoVerdeM2L9>(shield, p => {
+                p.protecao = Obj("Protection", Level, 5, 1);
+                p.pipes = Obj("Pipes", Level, 5, 2);
+                p.particlesPipes = Obj("PipeParticles", Level, 5, 2);
+            });
+            kill = Thing("Kill", 5, 1, "Kill");
+        });
+        Do("wait 0.1");
+        Collide(button, GameObject.Find("Pillar1"), 1f);
+        Assert.True(left.GetComponent<Rigidbody2D>().isKinematic);
+        Collide(button, BirdObject(1));
+        Assert.False(left.GetComponent<Rigidbody2D>().isKinematic || right.GetComponent<Rigidbody2D>().isKinematic || motor.GetComponent<Rigidbody2D>().isKinematic);
+        Assert.True(motor.GetComponent<AudioSource>().isPlaying);
+        kill.tag = "Trigger";
+        Enter(motor, kill);
+        kill.tag = "Kill";
+        Collide(shield, kill);
+        Assert.False(shield.GetComponent<Renderer>().enabled || shield.GetComponent<BoxCollider2D>().enabled);
+        Assert.True(shield.GetComponent<ProtecaoVerdeM2L9>().particlesPipes.activeSelf);
+        Assert.False(shield.GetComponent<ProtecaoVerdeM2L9>().pipes.activeSelf);
+        Do("wait 1.1");
+        Assert.True(motor == null && shield == null);
+        NoErrors();
+    }
+
+    [Fact]
+    public void LevelTensSwordLeverMotorAndHippogriff() {
+        Play();
+        PedraEspadaM2L10 stone = null;
+        GameObject sword = null, machine = null, lever = null, swordSensor = null, tnt = null, collar = null, balloon = null, cauldron = null, potion = null;
+        HipogrifoM2L10 hippogriff = null;
+        MotorM2L10 motor = null;
+        Prop(() => {
+            sword = Thing("Sword", 0, 0, "Kill", RigidbodyType2D.Dynamic);
+            var spring = Add<SpringJoint2D>(sword, j => {
+                j.connectedBody = GameObject.Find("Catapult").GetComponent<Rigidbody2D>();
+                j.distance = 5f;
+            });
+            stone = Add<PedraEspadaM2L10>(Thing("Stone", 0, -1), p => p.molaSensorEspadaUp = spring);
+            machine = Thing("Machine", 5, 0);
+            hippogriff = Add<HipogrifoM2L10>(Thing("Hippogriff", 8, 0), h => {
+                h.flyAnimations = Add<Animator>(Obj("Wings", h.transform));
+                h.position1 = Obj("Pos1", Level, 8, 4).transform;
+                h.position2 = Obj("Pos2", Level, 12, 6).transform;
+                h.position3 = Obj("Pos3", Level, 16, 4).transform;
+            });
+            Add<Animator>(hippogriff.gameObject);
+            lever = Thing("Lever", 4, 0, null, RigidbodyType2D.Kinematic, machine.transform);
+            Add<HingeJoint2D>(lever);
+            Add<SensorAlavancaM2L10>(lever);
+            swordSensor = Thing("SwordSensor", 6, 0, null, RigidbodyType2D.Kinematic, machine.transform);
+            Add<SensorEspadaM2L10>(swordSensor, s => s.particleSensorDown = Particles(swordSensor.transform, "Down"));
+            motor = Add<MotorM2L10>(machine, m => {
+                m.hingJointAlavanca = lever.GetComponent<HingeJoint2D>();
+                m.hjMotor = Add<HingeJoint2D>(machine);
+                m.bodyMotor = machine.GetComponent<Rigidbody2D>();
+                m.audioMotor = machine.GetComponent<AudioSource>();
+                m.hipogrifoScript = hippogriff;
+            });
+            tnt = Thing("TntBicuco", 8, 1);
+            collar = Obj("Collar", hippogriff.transform);
+            Add<BoxTntBicuco>(tnt, b => {
+                b.hipogrifo = hippogriff;
+                b.coleira = collar;
+            });
+            balloon = Thing("Balloon", -5, 3);
+            Add<Animator>(balloon);
+            Add<HingeJoint2D>(balloon);
+            Add<BalaoM2L10>(balloon);
+            cauldron = Thing("Cauldron", -8, 0);
+            Add<AreaEffector2D>(Obj("Effector", cauldron.transform));
+            Add<CaldeiraoM2L10>(cauldron, c => {
+                c.soulParticles = Particles(cauldron.transform, "Souls");
+                c.smokeParticles = Particles(cauldron.transform, "Smoke");
+            });
+            potion = Thing("Potion", -10, 0);
+            Add<PotionM2L10>(potion);
+        });
+        Rigidbody2D timer = GM.timerDaJogada;
+        Do("wait 0.1");
+        Assert.False(timer.simulated);
+        Enter(lever, BirdObject(1));
+        Assert.True(lever.GetComponent<HingeJoint2D>().useMotor);
+        Do("wait 1.6");
+        Assert.False(lever.GetComponent<HingeJoint2D>().useMotor);
+        Assert.True(lever.GetComponent<AudioSource>().isPlaying);
+
+        Collide(stone.gameObject, GameObject.Find("Pillar1"), 1f);
+        Assert.Equal(600, GM.GetCurrentScore());
+        Assert.True(timer.simulated);
+        Assert.False(stone.GetComponent<SpriteRenderer>().enabled || GameObject.Find("Pillar1").GetComponent<SpriteRenderer>().enabled);
+        SpringJoint2D pull = sword.GetComponent<SpringJoint2D>();
+        Do("wait 1.7");
+        Assert.False(pull.enabled);
+        Do("wait 0.4");
+        Assert.True(pull.enabled && pull.distance < 0.5f);
+        Enter(swordSensor, sword);
+        Assert.False(timer.simulated);
+
+        Enter(lever, BirdObject(1));
+        Do("wait 1.6");
+        Assert.True(timer.simulated && machine.GetComponent<HingeJoint2D>().useMotor);
+        Assert.Equal(RigidbodyType2D.Dynamic, machine.GetComponent<Rigidbody2D>().bodyType);
+        Do("wait 2");
+        Assert.Equal(2, hippogriff.GetComponent<Animator>().GetInteger("stages"));
+        GameObject trigger = Thing("Trigger", 0, 5, "Trigger");
+        Enter(machine, trigger);
+        Assert.False(timer.simulated || machine.GetComponent<AudioSource>().isPlaying);
+
+        Enter(tnt, BirdObject(2));
+        Do("wait 0.6");
+        Assert.True(collar == null);
+        Assert.Equal(3, hippogriff.GetComponent<Animator>().GetInteger("stages"));
+        hippogriff.gameObject.SendMessage("LerpToPos1");
+        Assert.True(timer.simulated);
+        Do("wait 2.2");
+        Assert.Equal(4, hippogriff.GetComponent<Animator>().GetInteger("stages"));
+        Do("wait 4.5");
+        Assert.Equal(new Vector3(16, 4, 0), hippogriff.transform.position);
+        Assert.False(timer.simulated);
+
+        Collide(balloon, trigger);
+        Assert.True(balloon.GetComponent<Collider2D>().isTrigger && balloon.GetComponent<Animator>().GetBool("boom"));
+        Assert.False(balloon.GetComponent<HingeJoint2D>().enabled);
+        balloon.SendMessage("DisableBalloon");
+        Assert.False(balloon.GetComponent<SpriteRenderer>().enabled);
+
+        Enter(cauldron, sword);
+        Assert.False(cauldron.GetComponentInChildren<AreaEffector2D>().enabled);
+        Assert.True(cauldron.GetComponent<CaldeiraoM2L10>().smokeParticles.isPlaying);
+        Collide(potion, BirdObject(2));
+        Assert.True(timer.simulated);
+        Do("wait 5.9");
+        Assert.True(timer.simulated && sword == null);
+        Do("wait 0.2");
+        Assert.False(timer.simulated);
+        NoErrors();
+    }
 }
