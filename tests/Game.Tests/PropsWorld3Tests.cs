@@ -1,0 +1,189 @@
+using UnityEngine;
+using Xunit;
+using static Build;
+using static Session;
+
+// Jobs 21-24: wizard chess, the sorting hat and doors, the dragon egg, Quirrell and the mirror.
+public class PropsWorld3Tests {
+    static Transform Level => GM.GetBirdTransform(0).parent;
+
+    static GameObject Thing(string name, float x, float y, Transform parent = null, string tag = null) {
+        GameObject go = Obj(name, parent ?? Level, x, y, tag);
+        Sprite(go);
+        Circle(go, 0.5f, true);
+        Body(go, RigidbodyType2D.Kinematic);
+        Particles(go.transform);
+        Add<AudioSource>(go, a => a.clip = Sound(name));
+        Add<Animator>(go);
+        return go;
+    }
+
+    static ChessPiece King(string name, float x) {
+        GameObject king = Thing(name, x, 0);
+        return Add<ChessPiece>(king, k => {
+            k.originalRei = Obj("Original", king.transform);
+            k.fakeRei = Obj("Broken", king.transform);
+        });
+    }
+
+    static ChessTrigger Square(int id, Chessboard board, float x) {
+        GameObject go = Thing("ChessTrigger" + id, x, 3);
+        Add<TargetDamage>(Thing("Pawn" + id, x, 3, go.transform, "Target"), t => t.scoreValue = 1000);
+        Add<ChessTriggerAnimatorControll>(go);
+        return Add<ChessTrigger>(go, t => {
+            t.triggerID = id;
+            t.tabuleiro = board;
+            t.escudo = Obj("Shield", go.transform);
+        });
+    }
+
+    [Fact]
+    public void AHitKingMovesTheOthersAreShieldedAndTheLoserBreaks() {
+        Play(3, 1);
+        ChessPiece white = null, black = null;
+        ChessTrigger first = null, second = null;
+        Prop(() => {
+            GameObject go = Obj("Chessboard", Level);
+            var board = Add<Chessboard>(go, b => {
+                b.casas = new Transform[4];
+                for (int i = 0; i < 4; i++)
+                    b.casas[i] = Obj("House" + i, go.transform, 2 * i, 0).transform;
+                b.reis = new[] { white = King("White", 0), black = King("Black", 6) };
+            });
+            first = Square(1, board, 0);
+            second = Square(2, board, 4);
+        });
+        Do("wait 1.1");
+        Assert.True(first.GetComponent<Animator>().GetBool("startAnim"));
+        Enter(first.gameObject, BirdObject(0));
+        Assert.True(second.escudo.activeSelf);
+        Assert.False(first.escudo.activeSelf || first.GetComponent<SpriteRenderer>().enabled);
+        Assert.Equal(1000, GM.GetStructureCurrentScore());
+        Assert.True(GM.timerDaJogada.simulated);
+        Do("wait 1.05");
+        Assert.True(Dead(0));
+        Assert.Equal(1, white.CurrentBoardhouseId);
+        Assert.Equal(3, black.CurrentBoardhouseId);
+        Do("wait 2");
+        Assert.Equal(2, black.CurrentBoardhouseId);
+        Assert.True(white.transform.position.x > 1.5f);
+        Do("wait 2");
+        Assert.False(second.escudo.activeSelf || first.gameObject.activeSelf || GM.timerDaJogada.simulated);
+
+        Enter(second.gameObject, BirdObject(1));
+        Do("wait 1.05");
+        Assert.True(white.GetComponent<Animator>().GetBool("atack"));
+        white.gameObject.SendMessage("DestroyLooser");
+        Do("wait 0.05");
+        Assert.True(black.originalRei == null);
+        Assert.True(black.fakeRei.activeSelf && white.originalRei != null);
+        NoErrors();
+    }
+
+    [Fact]
+    public void TheSortingHatSwallowsTheBirdAndDoorsOpen() {
+        Play();
+        ChapeuAlvoM3L2 hat = null;
+        GameObject anim = null, door = null, prison = null, key = null, door8 = null, mask = null;
+        Prop(() => {
+            anim = Thing("HatAnimation", 0, 0);
+            GameObject target = Thing("Hat", 0, 0);
+            hat = Add<ChapeuAlvoM3L2>(target, h => {
+                h.birdFake = Thing("FakeBird", 0, 0);
+                h.particles = Obj("Sparkles", target.transform);
+                h.animatorChapeu = anim.GetComponent<Animator>();
+                h.parent = Obj("Thrown", Level).transform;
+            });
+            Add<ChapeuM3L2>(anim, c => c.chapeuAlvoScript = hat);
+            prison = Obj("Cage", Level);
+            Add<HingeJoint2D>(prison, h => h.useLimits = true);
+            Add<HingeJoint2D>(prison, h => h.useLimits = true);
+            door = Thing("CageDoor", 4, 0);
+            Add<PortaDaJaulaM3L2>(door, p => {
+                p.prisao = prison;
+                p.porta = Obj("Bars", door.transform);
+                p.particles = Obj("Dust", door.transform);
+            });
+            key = Thing("Key", 4, 1, null, "Trigger");
+            door8 = Thing("Door", 8, 0);
+            Add<DoorM3L8>(door8);
+            mask = Thing("MaskEnd", 10, 0);
+            Add<ExcludesMask>(mask);
+        });
+        Do("wait 0.1");
+        Enter(hat.gameObject, BirdObject(0));
+        Assert.True(GM.timerDaJogada.simulated && anim.GetComponent<Animator>().GetBool("action"));
+        Assert.True(hat.birdFake.activeSelf && !hat.particles.activeSelf);
+        Assert.Equal("Bird0", hat.birdFake.GetComponent<SpriteRenderer>().sprite.name);
+        Do("wait 2.05");
+        Assert.Equal(hat.parent, hat.birdFake.transform.parent);
+        Assert.True(Dead(0));
+        anim.SendMessage("ActiveBody");
+        anim.SendMessage("Impulse");
+        anim.SendMessage("PlayVoice");
+        hat.birdFake.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Dynamic;
+        Do("wait 0.05");
+        Assert.True(hat.birdFake.GetComponent<Rigidbody2D>().velocity.y > 10);
+        Assert.True(hat.birdFake.GetComponent<AudioSource>().isPlaying && anim.GetComponent<AudioSource>().isPlaying);
+
+        Collide(door, key, 1f);
+        Assert.True(door.GetComponent<Collider2D>().isTrigger && door.GetComponent<PortaDaJaulaM3L2>().particles.activeSelf);
+        Assert.False(door.GetComponent<PortaDaJaulaM3L2>().porta.activeSelf || key.GetComponent<Rigidbody2D>().simulated);
+        Assert.DoesNotContain(prison.GetComponents<HingeJoint2D>(), h => h.useLimits);
+        Do("wait 2.9");
+        Assert.True(GM.timerDaJogada.simulated);
+        Do("wait 0.2");
+        Assert.False(GM.timerDaJogada.simulated);
+
+        Enter(door8, key);
+        Assert.True(door8.GetComponent<Animator>().GetBool("open"));
+        Do("wait 0.25");
+        Assert.True(door8.GetComponent<AudioSource>().isPlaying);
+        SpriteRenderer sprite = BirdObject(1).GetComponent<SpriteRenderer>();
+        sprite.maskInteraction = SpriteMaskInteraction.VisibleInsideMask;
+        Enter(mask, BirdObject(1));
+        Assert.Equal(SpriteMaskInteraction.None, sprite.maskInteraction);
+        NoErrors();
+    }
+
+    [Fact]
+    public void TheDragonHatchesRisesStrikesAndLeaves() {
+        Play();
+        GameObject egg = null, dragon = null, ingredient = null;
+        Prop(() => {
+            dragon = Obj("Dragon", Level);
+            Particles(dragon.transform, "Blast");
+            Circle(Obj("Fire", dragon.transform), 2f, true);
+            Add<Dragao>(dragon, d => {
+                d.posY = 6;
+                d.speedUp = 4;
+                d.speedTarget = 8;
+                d.target = Obj("Aim", Level, 8, 4).transform;
+                d.finalPos = Obj("Away", Level, 30, 20).transform;
+            });
+            egg = Thing("Egg", 0, 0);
+            Add<OvoDeDragao>(egg, o => {
+                o.dragao = dragon;
+                o.bubblesCaldeirao = Particles(egg.transform, "Bubbles");
+            });
+            ingredient = Thing("Ingredient", 0, 1, Thing("Cauldron", 0, 0).transform, "Trigger");
+            Add<ParticleSystem>(ingredient);
+        });
+        Do("wait 0.1");
+        Assert.False(dragon.activeSelf);
+        Enter(egg, ingredient);
+        Assert.True(ingredient.GetComponent<ParticleSystem>().isPlaying);
+        Assert.True(ingredient.GetComponentInParent<AudioSource>().isPlaying);
+        Do("wait 0.55");
+        Assert.True(egg == null && dragon.activeSelf);
+        Collider2D fire = dragon.GetComponentInChildren<Collider2D>();
+        Assert.False(fire.enabled);
+        Do("wait 1");
+        Assert.True(dragon.transform.position.y > 3);
+        Do("wait 1.6");
+        Assert.True(fire.enabled && dragon.GetComponentInChildren<ParticleSystem>().isPlaying);
+        Do("wait 1");
+        Assert.True(dragon.transform.position.x > 12);
+        NoErrors();
+    }
+}
