@@ -186,4 +186,83 @@ public class PropsWorld3Tests {
         Assert.True(dragon.transform.position.x > 12);
         NoErrors();
     }
+
+    [Fact]
+    public void QuirrellHidesInTheMirrorAndVoldemortFallsToThreeBirds() {
+        Play(1, 2);
+        Quirrell quirrell = null;
+        OjesedMirror mirror = null;
+        VoldemortDamage voldemort = null;
+        GameObject body = null;
+        Prop(() => {
+            GameObject go = Thing("Quirrell", 0, 0);
+            body = Thing("QuirrellBody", 0, 0, go.transform);
+            Add<QuirrellCollider>(body);
+            GameObject face = Obj("Front", go.transform);
+            GameObject stone = Thing("Stone", 8, 0);
+            Add<PedraFilosofal>(stone, p => p.explodeParticle = stone.GetComponentInChildren<ParticleSystem>());
+            mirror = Add<OjesedMirror>(Thing("Mirror", 8, 0), m => {
+                m.backSide = Obj("Back", m.transform);
+                m.pedraFilosofal = stone;
+            });
+            voldemort = Add<VoldemortDamage>(Thing("Voldemort", 0, 1, go.transform), v => {
+                v.slider = Obj("LifeBar", Level);
+                v.sliderHandler = Obj("Life", v.slider.transform).transform;
+                v.sliderHandler.localScale = new Vector3(3, 1, 1);
+            });
+            quirrell = Add<Quirrell>(go, q => {
+                q.quirrellSide = Obj("Side", go.transform);
+                q.quirrellFront = face;
+                q.turbanQuirrellFront = Obj("Turban", face.transform);
+                q.leftLimit = Obj("Left", Level, -4, 0).transform;
+                q.rightLimit = Obj("Right", Level, 4, 0).transform;
+                q.mirrorPos = mirror.transform;
+                q.voldemortDamage = voldemort;
+                q.mirror = mirror;
+                q.audioSourceEffect = go.GetComponent<AudioSource>();
+            });
+            voldemort.quirrell = mirror.quirrell = quirrell;
+        });
+        Do("wait 1.9");
+        Assert.Equal(0f, quirrell.transform.position.x);
+        Do("wait 1");
+        Assert.True(quirrell.transform.position.x < -1 && quirrell.quirrellSide.activeSelf);
+        Do("wait 1");
+        Assert.True(quirrell.transform.position.x > -4.3f && quirrell.transform.localScale.x < 0);
+
+        quirrell.gameObject.SendMessage("TwoFaces");
+        Assert.False(quirrell.turbanQuirrellFront.activeSelf);
+        Assert.True(voldemort.slider.activeSelf);
+        WaitUntil(() => mirror.Rotate, 2f);
+        Assert.True(quirrell.quirrellFront.activeSelf);
+        Do("wait 1.3");
+        Assert.True(mirror.MirrorClosed && mirror.backSide.activeSelf);
+        Enter(mirror.gameObject, BirdObject(3));
+        Do("wait 1.8");
+        Assert.False(mirror.MirrorClosed);
+        Assert.True(quirrell.transform.position.x < 7.9f && quirrell.WalkWithoutTurban);
+
+        Enter(body, BirdObject(3));
+        for (int i = 0; i < 3; i++) {
+            Collide(voldemort.gameObject, BirdObject(i));
+            Collide(voldemort.gameObject, BirdObject(i));
+            Assert.Equal(2f - i, voldemort.sliderHandler.localScale.x, 3);
+            Do("wait 1.05");
+            Assert.True(Dead(i));
+        }
+        Assert.True(Dead(3));
+        Assert.True(quirrell.GetComponent<Animator>().GetBool("killed") && GM.timerDaJogada.simulated);
+        Assert.False(voldemort.slider.activeSelf);
+        quirrell.gameObject.SendMessage("PedraFilosofal");
+        Do("wait 0.05");
+        Assert.True(quirrell == null && mirror.pedraFilosofal.activeSelf);
+        Assert.False(mirror.GetComponent<Collider2D>().enabled);
+        Enter(mirror.pedraFilosofal, BirdObject(0));
+        Assert.EndsWith("FinalStoneHold", mirror.pedraFilosofal.GetComponent<AudioSource>().clip.name);
+        Do("wait 1.9");
+        Assert.True(GM.timerDaJogada.simulated && mirror.pedraFilosofal != null);
+        Do("wait 0.2");
+        Assert.False(GM.timerDaJogada.simulated || mirror.pedraFilosofal != null);
+        NoErrors();
+    }
 }
