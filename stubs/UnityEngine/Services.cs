@@ -86,11 +86,6 @@ namespace UnityEngine {
                 values = JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(path));
         }
 
-        public static void DeleteAll() {
-            values.Clear();
-            Save();
-        }
-
         public static void Save() {
             if (file != null)
                 File.WriteAllText(file, JsonSerializer.Serialize(values));

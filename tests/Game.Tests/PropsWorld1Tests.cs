@@ -8,16 +8,6 @@ using static Session;
 public class PropsWorld1Tests {
     static GameObject Level => GM.GetBirdTransform(0).parent.gameObject;
 
-    static GameObject Thing(string name, float x, float y, string tag = null, RigidbodyType2D type = RigidbodyType2D.Dynamic) {
-        GameObject go = Obj(name, Level.transform, x, y, tag);
-        Sprite(go);
-        Box(go, 1, 1);
-        Body(go, type);
-        Particles(go.transform);
-        Add<AudioSource>(go, a => a.clip = Sound(name));
-        return go;
-    }
-
     [Fact]
     public void TheMandrakeScreamsAndItsKillerBreaksWhatIsSensitive() {
         Play();
@@ -25,7 +15,7 @@ public class PropsWorld1Tests {
         Prop(() => {
             GameObject group = Obj("Mandrake", Level.transform, 0, 5);
             Add<Animator>(group);
-            vase = Thing("Vase", 0, 0, null, RigidbodyType2D.Kinematic);
+            vase = Thing("Vase", 0, 0);
             vase.transform.SetParent(group.transform, false);
             plant = Obj("Plant", group.transform, 0, 0.5f);
             plant.layer = LayerMask.NameToLayer("Mandragora");
@@ -37,13 +27,13 @@ public class PropsWorld1Tests {
                 v.whatIsMandrak = LayerMask.GetMask("Mandragora");
                 v.mandrakCheck = Obj("Check", vase.transform, 0, 0.5f).transform;
             });
-            book = Thing("Book", -5, -7.5f);
+            book = Thing("Book", -5, -7.5f, null, RigidbodyType2D.Dynamic);
             Add<MandragoraSensitive>(book);
             pot = Obj("Pot", Level.transform, 5, -7);
             Add<Animator>(pot);
             Add<AudioSource>(pot);
             Particles(pot.transform);
-            enemy = Thing("PotEnemy", 5, -7, "Target", RigidbodyType2D.Kinematic);
+            enemy = Thing("PotEnemy", 5, -7, "Target");
             Add<TargetDamage>(enemy, t => t.resistMandragora = true);
             lid = Obj("Lid", pot.transform, 0, 1);
             Box(lid, 1, 0.2f);
@@ -90,7 +80,7 @@ public class PropsWorld1Tests {
         Prop(() => {
             GameObject group = Obj("Mandrake", Level.transform, 0, 5);
             Add<Animator>(group);
-            GameObject vase = Thing("Vase", 0, 0, null, RigidbodyType2D.Kinematic);
+            GameObject vase = Thing("Vase", 0, 0);
             vase.transform.SetParent(group.transform, false);
             plant = Obj("Plant", group.transform, 0, 0.5f);
             plant.layer = LayerMask.NameToLayer("Mandragora");
@@ -209,24 +199,24 @@ public class PropsWorld1Tests {
         Play();
         GameObject books = null, tnt = null, candle = null, stick = null, sound = null, ball = null, lamp = null, iron = null, link = null;
         Prop(() => {
-            books = Thing("Books", -5, 0, null, RigidbodyType2D.Kinematic);
+            books = Thing("Books", -5, 0);
             Add<Books>(books);
-            tnt = Thing("TNT", -3, 0, null, RigidbodyType2D.Kinematic);
+            tnt = Thing("TNT", -3, 0);
             Add<BoxTNT>(tnt, b => b.xplode = Obj("Xplode", tnt.transform));
-            candle = Thing("Candle", -1, 0, null, RigidbodyType2D.Kinematic);
+            candle = Thing("Candle", -1, 0);
             candle.GetComponentInChildren<ParticleSystem>().name = "Fire";
             Add<Animator>(candle);
             Add<Vela>(candle);
             stick = Thing("Candlestick", -1, -1, null, RigidbodyType2D.Static);
-            sound = Thing("Bottle", 1, 0, null, RigidbodyType2D.Kinematic);
+            sound = Thing("Bottle", 1, 0);
             Add<PlaySound>(sound);
-            ball = Thing("Ball", 3, 0, null, RigidbodyType2D.Kinematic);
+            ball = Thing("Ball", 3, 0);
             Add<BolasRecochete>(ball, b => b.timeToDie = 2f);
             ball.GetComponent<Collider2D>().sharedMaterial = new PhysicsMaterial2D();
-            lamp = Thing("Lamp", 5, 0, null, RigidbodyType2D.Kinematic);
+            lamp = Thing("Lamp", 5, 0);
             Add<Lampeao>(lamp, l => l.xplode = Obj("Xplode", lamp.transform));
-            link = Thing("Chain", 5, 1, "Link", RigidbodyType2D.Kinematic);
-            iron = Thing("Iron", 7, 0, null, RigidbodyType2D.Kinematic);
+            link = Thing("Chain", 5, 1, "Link");
+            iron = Thing("Iron", 7, 0);
             Add<IronSoundM2L9>(iron);
         });
         Collide(books, BirdObject(1));

@@ -8,16 +8,6 @@ using static Session;
 public class PropsWorld2Tests {
     static Transform Level => GM.GetBirdTransform(0).parent;
 
-    static GameObject Thing(string name, float x, float y, string tag = null, RigidbodyType2D type = RigidbodyType2D.Kinematic, Transform parent = null) {
-        GameObject go = Obj(name, parent ?? Level, x, y, tag);
-        Sprite(go);
-        Box(go, 1, 1);
-        Body(go, type);
-        Particles(go.transform);
-        Add<AudioSource>(go, a => a.clip = Sound(name));
-        return go;
-    }
-
     static GameObject Cage(string name, float x) {
         GameObject cage = Thing(name, x, 0);
         Add<Gaiola>(cage, g => g.sprites = Obj("Sprites", cage.transform));

@@ -58,6 +58,17 @@ public static class Session {
             Engine.Call(behaviour, message, argument);
     }
 
+    // a piece of a level prop: sprite, box collider, body, particles, a sound
+    public static GameObject Thing(string name, float x, float y, string tag = null, RigidbodyType2D type = RigidbodyType2D.Kinematic, Transform parent = null) {
+        GameObject go = Build.Obj(name, parent ?? GM.GetBirdTransform(0).parent, x, y, tag);
+        Build.Sprite(go);
+        Build.Box(go, 1, 1);
+        Build.Body(go, type);
+        Build.Particles(go.transform);
+        Build.Add<AudioSource>(go, a => a.clip = Build.Sound(name));
+        return go;
+    }
+
     public static GameObject BirdObject(int index) => GM.GetBirdTransform(index).gameObject;
 
     public static bool Dead(int bird) => GM.GetBirdTransform(bird).GetComponent<BirdStateManager>().currentProjectileState == CurrentProjectileState.DIE;
