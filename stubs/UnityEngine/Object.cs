@@ -98,9 +98,6 @@ namespace UnityEngine {
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object") {
-        }
-
         public GameObject(string name) {
             this.name = name;
             ownTransform = new Transform();
@@ -265,8 +262,6 @@ namespace UnityEngine {
             return owner.GetComponentInParent<T>();
         }
     }
-
-    public enum Space { World, Self }
 
     public class Transform : Component, IEnumerable {
         [NonSerialized] internal Transform parentTransform;

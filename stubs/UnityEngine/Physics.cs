@@ -70,7 +70,7 @@ namespace UnityEngine {
     }
 
     public class BoxCollider2D : Collider2D {
-        public Vector2 size = Vector2.one;
+        public Vector2 size = new Vector2(1, 1);
 
         internal override Vector2 HalfSize {
             get { return new Vector2(size.x * Math.Abs(transform.localScale.x), size.y * Math.Abs(transform.localScale.y)) / 2; }
