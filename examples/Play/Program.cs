@@ -58,8 +58,8 @@ public static class PlayHost {
         switch (words[0]) {
             case "tap": Tap(words[1]); break;
             case "touch":
-            case "drag": Touch(words); break;
-            case "release": Input.SetTouches(); Engine.Frame(Time.fixedDeltaTime); break;
+            case "drag":
+            case "release": Touch(words); break;
             case "wait": Engine.Run(float.Parse(words[1])); break;
             case "menu": Menu(words[1]); break;
             case "show": Show(); break;
@@ -92,13 +92,9 @@ public static class PlayHost {
     }
 
     static Button FindButton(string name) {
-        var buttons = UnityEngine.Object.FindObjectsOfType<Button>();
-        int dot = name.IndexOf('.');
-        if (dot > 0) {
-            Slot slot = UnityEngine.Object.FindObjectsOfType<Slot>().FirstOrDefault(s => SlotName(s) == name);
-            return slot?.button;
-        }
-        return buttons.FirstOrDefault(b => b.name == name);
+        if (name.IndexOf('.') > 0)
+            return UnityEngine.Object.FindObjectsOfType<Slot>().FirstOrDefault(s => SlotName(s) == name)?.button;
+        return UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.name == name);
     }
 
     static void Tap(string name) {

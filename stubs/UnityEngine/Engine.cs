@@ -287,12 +287,15 @@ namespace UnityEngine {
                 foreach (MonoBehaviour behaviour in all.OrderBy(Order))
                     Wake(behaviour);
             } else {
-                foreach (MonoBehaviour behaviour in all) {
-                    if (behaviour.enabled && StateOf(behaviour).awoken)
-                        Call(behaviour, "OnDisable");
-                }
+                Disable(all);
                 coroutines.RemoveAll(c => all.Contains(c.owner));
             }
+        }
+
+        static void Disable(IEnumerable<MonoBehaviour> behaviours) {
+            foreach (MonoBehaviour behaviour in behaviours)
+                if (behaviour.enabled && StateOf(behaviour).awoken)
+                    Call(behaviour, "OnDisable");
         }
 
         // ---- messages by name ----
@@ -346,7 +349,6 @@ namespace UnityEngine {
 
         static bool Ready(Coroutine c) {
             switch (c.waitFor) {
-                case null: return c.frame < frameCount;
                 case WaitForSeconds _: return Time.time >= c.until - 1e-5f;
                 case WaitUntil w: return w.predicate();
                 case Coroutine other: return other.done;
@@ -430,15 +432,12 @@ namespace UnityEngine {
             if (obj.destroyed)
                 return;
             if (obj is GameObject go) {
-                if (go.activeInHierarchy)
-                    foreach (MonoBehaviour behaviour in go.GetComponentsInChildren<MonoBehaviour>())
-                        if (behaviour.enabled && StateOf(behaviour).awoken)
-                            Call(behaviour, "OnDisable");
+                Disable(go.GetComponentsInChildren<MonoBehaviour>());
                 go.transform.parent?.children.Remove(go.transform);
                 MarkDestroyed(go);
             } else if (obj is Component component) {
-                if (component is MonoBehaviour behaviour && behaviour.isActiveAndEnabled && StateOf(behaviour).awoken)
-                    Call(behaviour, "OnDisable");
+                if (component is MonoBehaviour behaviour && behaviour.gameObject.activeInHierarchy)
+                    Disable(new[] { behaviour });
                 component.gameObject.components.Remove(component);
                 component.destroyed = true;
             } else {
@@ -465,24 +464,15 @@ namespace UnityEngine {
         internal static Object Copy(Object original, Transform parent) {
             GameObject source = original as GameObject ?? ((Component)original).gameObject;
             var map = new Dictionary<Object, Object>();
-            loading++;
-            GameObject copy;
-            try {
-                copy = CopyObjects(source, map);
+            Build(() => {
+                GameObject copy = CopyObjects(source, map);
                 foreach (var pair in map.ToList())
                     if (pair.Key is Component from && !(from is Transform))
                         CopyFields(from, (Component)pair.Value, map);
                 copy.name = source.name + "(Clone)";
                 if (parent != null)
                     copy.transform.SetParent(parent, false);
-            } finally {
-                loading--;
-            }
-            if (loading == 0)
-                foreach (GameObject go in map.Values.OfType<GameObject>().ToList())
-                    if (go.activeInHierarchy)
-                        foreach (MonoBehaviour behaviour in go.components.OfType<MonoBehaviour>().OrderBy(Order).ToList())
-                            Wake(behaviour);
+            });
             return map[original];
         }
 

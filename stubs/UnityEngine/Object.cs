@@ -191,9 +191,9 @@ namespace UnityEngine {
             return default(T);
         }
 
-        public void SendMessage(string methodName) {
+        public void SendMessage(string methodName, object value = null) {
             foreach (MonoBehaviour behaviour in GetComponents<MonoBehaviour>())
-                Engine.Call(behaviour, methodName);
+                Engine.Call(behaviour, methodName, value);
         }
 
         public static GameObject FindGameObjectWithTag(string tag) {

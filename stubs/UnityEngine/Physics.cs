@@ -185,7 +185,8 @@ namespace UnityEngine {
 
         internal static void Step(float dt) {
             var blocked = new Dictionary<(Collider2D, Collider2D), Vector2>();
-            var solids = Colliders().Where(c => !c.isTrigger).ToList();
+            var all = Colliders();
+            var solids = all.Where(c => !c.isTrigger).ToList();
             foreach (Rigidbody2D body in Engine.FindAll(typeof(Rigidbody2D)).Cast<Rigidbody2D>().ToList()) {
                 if (!body.simulated || body.bodyType == RigidbodyType2D.Static)
                     continue;
@@ -223,7 +224,7 @@ namespace UnityEngine {
                 }
                 body.velocity = v;
             }
-            SendContacts(blocked);
+            SendContacts(all, blocked);
         }
 
         static IEnumerable<(Collider2D, Collider2D)> Pairs(List<Collider2D> mine, List<Collider2D> others) {
@@ -237,8 +238,7 @@ namespace UnityEngine {
             return a.id < b.id ? (a, b) : (b, a);
         }
 
-        static void SendContacts(Dictionary<(Collider2D, Collider2D), Vector2> blocked) {
-            var all = Colliders();
+        static void SendContacts(List<Collider2D> all, Dictionary<(Collider2D, Collider2D), Vector2> blocked) {
             var now = new HashSet<(Collider2D, Collider2D)>(blocked.Keys);
             for (int i = 0; i < all.Count; i++)
                 for (int j = i + 1; j < all.Count; j++) {
@@ -281,8 +281,7 @@ namespace UnityEngine {
             if (body != null && body.gameObject != to.gameObject)
                 targets.Add(body.gameObject);
             foreach (GameObject go in targets)
-                foreach (MonoBehaviour behaviour in go.GetComponents<MonoBehaviour>())
-                    Engine.Call(behaviour, message, argument);
+                go.SendMessage(message, argument);
         }
     }
 }

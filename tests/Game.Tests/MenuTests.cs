@@ -60,10 +60,7 @@ public class MenuTests {
         Assert.Contains("(time frozen)", locked);
         Assert.Contains("LockMessage", locked);
 
-        Start();
-        PlayerPrefs.SetInt("BlockLevel3", 1);
-        PlayerPrefs.SetInt("BlockLevel310", 1);
-        string open = Do("tap Play", "tap World3", "tap Level10", "show");
+        string open = Play(3, 10, "BlockLevel3") + Do("show");
         Assert.DoesNotContain("(time frozen)", open);
         Assert.DoesNotContain("LockMessage", open);
         NoErrors();

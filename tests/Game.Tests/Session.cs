@@ -14,11 +14,13 @@ public static class Session {
         return string.Concat(lines.Select(PlayHost.Do));
     }
 
-    // Title → Worlds → world → Levels → level → Play
-    public static string Play(int world = 1, int level = 1) {
+    // Title → Worlds → world → Levels → level → Play, the level (and the given prefs) unlocked first
+    public static string Play(int world = 1, int level = 1, params string[] unlocked) {
         Start();
         if (level > 1)
             PlayerPrefs.SetInt("BlockLevel" + world + level, 1);
+        foreach (string key in unlocked)
+            PlayerPrefs.SetInt(key, 1);
         return Do("tap Play", "tap World" + world, "tap Level" + level);
     }
 
@@ -44,18 +46,13 @@ public static class Session {
 
     // what the physics sends when two objects begin to touch
     public static void Collide(GameObject a, GameObject b, float speed = 5f) {
-        Send(a, "OnCollisionEnter2D", new Collision2D { collider = b.GetComponent<Collider2D>(), relativeVelocity = new Vector2(speed, 0) });
-        Send(b, "OnCollisionEnter2D", new Collision2D { collider = a.GetComponent<Collider2D>(), relativeVelocity = new Vector2(-speed, 0) });
+        a.SendMessage("OnCollisionEnter2D", new Collision2D { collider = b.GetComponent<Collider2D>(), relativeVelocity = new Vector2(speed, 0) });
+        b.SendMessage("OnCollisionEnter2D", new Collision2D { collider = a.GetComponent<Collider2D>(), relativeVelocity = new Vector2(-speed, 0) });
     }
 
     public static void Enter(GameObject trigger, GameObject other) {
-        Send(trigger, "OnTriggerEnter2D", other.GetComponent<Collider2D>());
-        Send(other, "OnTriggerEnter2D", trigger.GetComponent<Collider2D>());
-    }
-
-    static void Send(GameObject to, string message, object argument) {
-        foreach (MonoBehaviour behaviour in to.GetComponents<MonoBehaviour>())
-            Engine.Call(behaviour, message, argument);
+        trigger.SendMessage("OnTriggerEnter2D", other.GetComponent<Collider2D>());
+        other.SendMessage("OnTriggerEnter2D", trigger.GetComponent<Collider2D>());
     }
 
     // a piece of a level prop: sprite, box collider, body, particles, a sound
