@@ -351,7 +351,7 @@ public static class Scenes {
         GameObject potion = Obj("Potion1");
         GameObject xplode = Obj("Xplode", potion.transform);
         Circle(xplode, 3f, true);
-        Body(potion, RigidbodyType2D.Kinematic);
+        Body(potion, RigidbodyType2D.Kinematic).useFullKinematicContacts = true;
         Add<Potion1>(potion);
         Engine.RegisterResource("Inventory\\Itens\\Potion1", potion);
 
@@ -363,8 +363,8 @@ public static class Scenes {
 
         GameObject bombarda = Obj("Spell5");
         Add<ItemObj>(bombarda, i => i.itemId = 5);
-        Add<PointEffector2D>(bombarda);
-        Add<AudioSource>(bombarda);
+        Add<PointEffector2D>(bombarda, p => p.forceMagnitude = 30f);
+        Add<AudioSource>(bombarda, a => a.clip = Sound("Bombarda"));
         Particles(bombarda.transform);
         Add<Bombarda>(bombarda);
         Circle(bombarda, 3f, true);

@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine: plain 2D physics. Each fixed step, simulated dynamic bodies get gravity, drag,
-// forces and the pull of an enabled SpringJoint2D, then move by their velocity; a move that would overlap a solid
-// collider is undone and the body stops. Colliders are circles and axis-aligned boxes; touching pairs get
-// OnCollisionEnter2D, or OnTriggerEnter2D / OnTriggerExit2D when either is a trigger.
+// forces (an enabled PointEffector2D's among them) and the pull of an enabled SpringJoint2D, then move by their
+// velocity; a move that would overlap a solid collider is undone and the body stops; an enabled HingeJoint2D holds
+// its body. Colliders are circles and axis-aligned boxes; touching pairs get OnCollisionEnter2D, or OnTriggerEnter2D
+// / OnTriggerExit2D when either is a trigger, where one body is dynamic or kinematic with useFullKinematicContacts.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -19,6 +20,7 @@ namespace UnityEngine {
         public float mass = 1f;
         public float drag;
         public Vector2 velocity;
+        public bool useFullKinematicContacts;
         [NonSerialized] internal Vector2 force;
 
         // a static body does not move: it keeps no velocity
@@ -105,6 +107,7 @@ namespace UnityEngine {
     }
 
     public class PointEffector2D : Behaviour {
+        public float forceMagnitude;
     }
 
     public class AreaEffector2D : Behaviour {
@@ -178,15 +181,28 @@ namespace UnityEngine {
             return body == null ? Vector2.zero : body.velocity;
         }
 
-        static bool Dynamic(Collider2D c) {
+        // as in Unity, a contact needs a dynamic body, or a kinematic one with useFullKinematicContacts
+        static bool MakesContacts(Collider2D c) {
             Rigidbody2D body = c.attachedRigidbody;
-            return body != null && body.bodyType == RigidbodyType2D.Dynamic;
+            return body != null && (body.bodyType == RigidbodyType2D.Dynamic || body.isKinematic && body.useFullKinematicContacts);
+        }
+
+        // an enabled point effector pushes the dynamic bodies inside its object's trigger away from its centre
+        static void Effectors(List<Collider2D> all) {
+            foreach (PointEffector2D effector in Engine.FindAll(typeof(PointEffector2D)).Cast<PointEffector2D>().Where(e => e.enabled)) {
+                Collider2D area = all.FirstOrDefault(c => c.isTrigger && c.gameObject == effector.gameObject);
+                if (area == null)
+                    continue;
+                foreach (Collider2D c in all.Where(c => c.attachedRigidbody != null && c.attachedRigidbody.bodyType == RigidbodyType2D.Dynamic && Overlap(area, c)))
+                    c.attachedRigidbody.AddForce(((Vector2)c.attachedRigidbody.transform.position - area.Center).normalized * effector.forceMagnitude);
+            }
         }
 
         internal static void Step(float dt) {
             var blocked = new Dictionary<(Collider2D, Collider2D), Vector2>();
             var all = Colliders();
             var solids = all.Where(c => !c.isTrigger).ToList();
+            Effectors(all);
             foreach (Rigidbody2D body in Engine.FindAll(typeof(Rigidbody2D)).Cast<Rigidbody2D>().ToList()) {
                 if (!body.simulated || body.bodyType == RigidbodyType2D.Static)
                     continue;
@@ -204,6 +220,9 @@ namespace UnityEngine {
                     v = v * (1f / (1f + body.drag * dt));
                 }
                 body.force = Vector2.zero;
+                // a hinge holds its body where it is: the stand-in has no rotation
+                if (body.GetComponents<HingeJoint2D>().Any(h => h.enabled))
+                    v = Vector2.zero;
                 if (v.sqrMagnitude == 0) {
                     body.velocity = v;
                     continue;
@@ -246,8 +265,7 @@ namespace UnityEngine {
                     Rigidbody2D ba = a.attachedRigidbody, bb = b.attachedRigidbody;
                     if (ba != null && ba == bb)
                         continue;
-                    bool trigger = a.isTrigger || b.isTrigger;
-                    if (trigger ? ba == null && bb == null : !Dynamic(a) && !Dynamic(b))
+                    if (!MakesContacts(a) && !MakesContacts(b))
                         continue;
                     if (Overlap(a, b))
                         now.Add(Key(a, b));

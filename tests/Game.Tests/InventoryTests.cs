@@ -126,6 +126,8 @@ public class InventoryTests {
     public void SpellsFlyToTheTouchAndOpen() {
         Play(1, 2);
         Object.Destroy(GameObject.Find("Target1"));
+        Rigidbody2D rock = Thing("Rock", 1.5f, 0, null, RigidbodyType2D.Dynamic).GetComponent<Rigidbody2D>();
+        rock.gravityScale = 0;
         Do("menu Bombard", "menu Leviosa", "tap Spell.0", "tap Use");
         Shoot(-21.5f, -4.6f);
         Do("wait 0.5", "touch 0 0", "release");
@@ -133,8 +135,9 @@ public class InventoryTests {
         var bombarda = Object.FindObjectsOfType<Bombarda>().Single();
         Do("wait 0.02");
         Assert.Equal(Vector2.zero, (Vector2)bombarda.transform.position, new Vec());
-        Assert.True(bombarda.GetComponent<PointEffector2D>().enabled);
+        Assert.True(bombarda.GetComponent<PointEffector2D>().enabled && bombarda.GetComponent<AudioSource>().isPlaying);
         Do("wait 0.6");
+        Assert.True(rock.transform.position.x > 3f);
         Assert.False(bombarda.GetComponent<PointEffector2D>().enabled);
         Assert.True(bombarda.gameObject.activeSelf);
         Do("wait 1");

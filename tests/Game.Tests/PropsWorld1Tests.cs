@@ -197,12 +197,14 @@ public class PropsWorld1Tests {
     [Fact]
     public void SmallPropsSoundFallExplodeAndSettle() {
         Play();
-        GameObject books = null, tnt = null, candle = null, stick = null, sound = null, ball = null, lamp = null, iron = null, link = null;
+        GameObject books = null, tnt = null, tnt2 = null, candle = null, stick = null, sound = null, ball = null, lamp = null, iron = null, link = null;
         Prop(() => {
             books = Thing("Books", -5, 0);
             Add<Books>(books);
-            tnt = Thing("TNT", -3, 0);
-            Add<BoxTNT>(tnt, b => b.xplode = Obj("Xplode", tnt.transform));
+            tnt = Thing("TNT", -3, -7.5f, null, RigidbodyType2D.Dynamic);
+            tnt2 = Thing("TNT2", -2, -7.5f, null, RigidbodyType2D.Dynamic);
+            foreach (GameObject box in new[] { tnt, tnt2 })
+                Add<BoxTNT>(box, b => Circle(b.xplode = Obj("Xplode", box.transform, 0, 0, "Trigger"), 1f, true));
             candle = Thing("Candle", -1, 0);
             candle.GetComponentInChildren<ParticleSystem>().name = "Fire";
             Add<Animator>(candle);
@@ -233,6 +235,9 @@ public class PropsWorld1Tests {
         Enter(tnt, GameObject.Find("Pillar1"));
         Assert.Equal(500, GM.GetCurrentScore());
         Assert.True(tnt.GetComponent<BoxTNT>().xplode.activeSelf && tnt.GetComponent<Rigidbody2D>().isKinematic);
+        Do("wait 0.5");
+        Assert.Equal(1000, GM.GetCurrentScore());
+        Assert.True(tnt2.GetComponent<Rigidbody2D>().isKinematic);
 
         Assert.Equal(0f, candle.GetComponent<Rigidbody2D>().gravityScale);
         Collide(candle, stick);
@@ -252,7 +257,7 @@ public class PropsWorld1Tests {
         Assert.True(lamp.GetComponent<Renderer>().enabled);
         Collide(lamp, GameObject.Find("Plank"), 1f);
         Assert.False(lamp.GetComponent<Renderer>().enabled);
-        Assert.Equal(1000, GM.GetCurrentScore());
+        Assert.Equal(1500, GM.GetCurrentScore());
 
         Collide(iron, GameObject.Find("Plank"), 1f);
         Assert.False(iron.GetComponent<AudioSource>().isPlaying);

@@ -271,6 +271,7 @@ public class PropsWorld2Tests {
         Assert.True(timer.simulated && machine.GetComponent<HingeJoint2D>().useMotor);
         Assert.Equal(RigidbodyType2D.Dynamic, machine.GetComponent<Rigidbody2D>().bodyType);
         Do("wait 2");
+        Assert.Equal(new Vector3(5, 0, 0), machine.transform.localPosition);
         Assert.Equal(2, hippogriff.GetComponent<Animator>().GetInteger("stages"));
         GameObject trigger = Thing("Trigger", 0, 5, "Trigger");
         Enter(machine, trigger);
