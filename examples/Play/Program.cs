@@ -55,13 +55,14 @@ public static class PlayHost {
             return;
         int loaded = Engine.scenesLoaded;
         bool paused = PauseClipPlaying();
+        string name = words.Length > 1 ? words[1] : null;
         switch (words[0]) {
-            case "tap": Tap(words[1]); break;
+            case "tap" when name != null: Tap(name); break;
             case "touch":
             case "drag":
             case "release": Touch(words); break;
-            case "wait": Engine.Run(float.Parse(words[1])); break;
-            case "menu": Menu(words[1]); break;
+            case "wait" when float.TryParse(name, out float seconds): Engine.Run(seconds); break;
+            case "menu" when name != null: Menu(name); break;
             case "show": Show(); break;
             case "quit": Engine.Quit(); Console.WriteLine("bye"); break;
             default: Console.WriteLine(Help); break;
@@ -81,11 +82,17 @@ public static class PlayHost {
         return pause != null && pause.GetComponent<Animator>().GetBool("pause");
     }
 
+    // a scene with no camera (the menus) takes no touch
     static void Touch(string[] words) {
+        if (Camera.main == null)
+            return;
         var points = new Vector2[(words.Length - 1) / 2];
         for (int i = 0; i < points.Length; i++) {
-            var world = new Vector3(float.Parse(words[1 + 2 * i]), float.Parse(words[2 + 2 * i]), 0);
-            points[i] = Camera.main.WorldToScreenPoint(world);
+            if (!float.TryParse(words[1 + 2 * i], out float x) || !float.TryParse(words[2 + 2 * i], out float y)) {
+                Console.WriteLine(Help);
+                return;
+            }
+            points[i] = Camera.main.WorldToScreenPoint(new Vector3(x, y, 0));
         }
         Input.SetTouches(points);
         Engine.Frame(Time.fixedDeltaTime);
@@ -153,7 +160,7 @@ public static class PlayHost {
         Console.WriteLine($"score {gm.GetCurrentScore()}  structures {gm.GetStructureCurrentScore()}  record {gm.GetRecordLevelScore()}");
         var targets = GameObject.FindGameObjectsWithTag("Target");
         Console.WriteLine($"targets left {targets.Length}: " + string.Join("  ", targets.Select(t => t.name + " " + Pos(t.transform))));
-        var structures = GameObject.FindGameObjectsWithTag("Structure");
+        var structures = GameObject.FindGameObjectsWithTag("Structure").Where(s => s != gm.timerDaJogada.gameObject);
         Console.WriteLine("structures: " + string.Join("  ", structures.Select(s => s.name + " " + Pos(s.transform))));
         var slots = UnityEngine.Object.FindObjectsOfType<Slot>();
         Console.WriteLine("inventory: " + (slots.Length == 0 ? "empty" : string.Join("  ", slots.Select(s => SlotName(s) + " "

@@ -131,8 +131,8 @@ public static class Scenes {
         Add<ScoreManager>(gmObject);
         Add<UIManager>(gmObject, u => u.finalPanel = finalPanel);
         Add<LevelTotalScore>(gmObject);
-        GameObject timer = Obj("TimerDaJogada", gmObject.transform);
-        gm.timerDaJogada = Body(timer, RigidbodyType2D.Kinematic);
+        // the play timer: a body that falls while it is on, so that GameManager's idle check holds the level
+        gm.timerDaJogada = Body(Obj("TimerDaJogada", gmObject.transform, 0, 0, "Structure"));
         finalPanel.nextButton = Btn("Next", final.transform, gm.NextLevel);
         Btn("Restart", final.transform, gm.Restart);
         Btn("Home", final.transform, gm.HomeScene);
@@ -275,12 +275,13 @@ public static class Scenes {
         Body(catapult, RigidbodyType2D.Static);
         Add<AudioSource>(catapult);
         GameObject ballPos = Obj("BallCatapPos", root.transform, -20f, -4f, "BallCatapPos");
-        Add<CatapultManager>(catapult, c => {
+        var manager = Add<CatapultManager>(catapult, c => {
             c.frontCatapult = Add<LineRenderer>(Obj("FrontBand", catapult.transform, 0.3f, 0.5f));
             c.backCatapult = Add<LineRenderer>(Obj("BackBand", catapult.transform, -0.3f, 0.5f));
             c.ballStartPos = ballPos.transform;
         });
         Add<CatapultSound>(catapult);
+        Add<SetOrderCatapultBand>(catapult, s => s.lineRender = manager.frontCatapult);
 
         int birds = 3 + (level + world) % 2;
         for (int i = 0; i < birds; i++)

@@ -41,6 +41,7 @@ public class PlayTests {
         Assert.Equal(CurrentProjectileState.IN_CATAPULT, State(1));
         Assert.True(Vector2.Distance(Bird(1).position, new Vector2(-20, -4)) < 0.2f);
         Assert.Equal(CatapultState.WAIT_PULL, GM.catapultState);
+        Assert.Equal(27, band.sortingOrder);
         NoErrors();
     }
 
@@ -63,7 +64,7 @@ public class PlayTests {
         Do("wait 5");
         Assert.Equal(6000, GM.GetCurrentScore());
         Assert.Equal(1000, GM.GetStructureCurrentScore());
-        Assert.Equal(new[] { "Pillar1", "Pillar2" }, GameObject.FindGameObjectsWithTag("Structure").Select(s => s.name));
+        Assert.Equal(new[] { "Pillar1", "Pillar2" }, Object.FindObjectsOfType<Structure>().Select(s => s.name));
         Assert.True(GM.AllBirdsDie());
         NoErrors();
     }

@@ -104,7 +104,9 @@ public class PropsWorld3Tests {
                 p.porta = Obj("Bars", door.transform);
                 p.particles = Obj("Dust", door.transform);
             });
-            key = Thing("Key", 4, 1, null, "Trigger");
+            door.GetComponent<Collider2D>().isTrigger = false;
+            key = Thing("Key", 4, 1.5f, null, "Trigger");
+            key.GetComponent<Collider2D>().isTrigger = false;
             door8 = Thing("Door", 8, 0);
             Add<DoorM3L8>(door8);
             mask = Thing("MaskEnd", 10, 0);
@@ -126,8 +128,9 @@ public class PropsWorld3Tests {
         Assert.True(hat.birdFake.GetComponent<Rigidbody2D>().velocity.y > 10);
         Assert.True(hat.birdFake.GetComponent<AudioSource>().isPlaying && anim.GetComponent<AudioSource>().isPlaying);
 
-        Collide(door, key, 1f);
-        Assert.True(door.GetComponent<Collider2D>().isTrigger && door.GetComponent<PortaDaJaulaM3L2>().particles.activeSelf);
+        key.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Dynamic;
+        WaitUntil(() => door.GetComponent<Collider2D>().isTrigger, 1f);
+        Assert.True(door.GetComponent<PortaDaJaulaM3L2>().particles.activeSelf);
         Assert.False(door.GetComponent<PortaDaJaulaM3L2>().porta.activeSelf || key.GetComponent<Rigidbody2D>().simulated);
         Assert.DoesNotContain(prison.GetComponents<HingeJoint2D>(), h => h.useLimits);
         Do("wait 2.9");
@@ -189,7 +192,7 @@ public class PropsWorld3Tests {
 
     [Fact]
     public void QuirrellHidesInTheMirrorAndVoldemortFallsToThreeBirds() {
-        Play(1, 2);
+        Play(3, 10, "BlockLevel1", "BlockLevel2", "BlockLevel3");
         Quirrell quirrell = null;
         OjesedMirror mirror = null;
         VoldemortDamage voldemort = null;
@@ -205,7 +208,9 @@ public class PropsWorld3Tests {
                 m.backSide = Obj("Back", m.transform);
                 m.pedraFilosofal = stone;
             });
-            voldemort = Add<VoldemortDamage>(Thing("Voldemort", 0, 1, go.transform), v => {
+            GameObject solid = Thing("Voldemort", 0, 1, go.transform);
+            solid.GetComponent<Collider2D>().isTrigger = false;
+            voldemort = Add<VoldemortDamage>(solid, v => {
                 v.slider = Obj("LifeBar", Level);
                 v.sliderHandler = Obj("Life", v.slider.transform).transform;
                 v.sliderHandler.localScale = new Vector3(3, 1, 1);
@@ -252,6 +257,7 @@ public class PropsWorld3Tests {
         }
         Assert.True(Dead(3));
         Assert.True(quirrell.GetComponent<Animator>().GetBool("killed") && GM.timerDaJogada.simulated);
+        Assert.Equal(GameState.PLAYING, GM.gameState);
         Assert.False(voldemort.slider.activeSelf);
         quirrell.gameObject.SendMessage("PedraFilosofal");
         Do("wait 0.05");
