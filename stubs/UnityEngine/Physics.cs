@@ -193,8 +193,9 @@ namespace UnityEngine {
                 Collider2D area = all.FirstOrDefault(c => c.isTrigger && c.gameObject == effector.gameObject);
                 if (area == null)
                     continue;
-                foreach (Collider2D c in all.Where(c => c.attachedRigidbody != null && c.attachedRigidbody.bodyType == RigidbodyType2D.Dynamic && Overlap(area, c)))
-                    c.attachedRigidbody.AddForce(((Vector2)c.attachedRigidbody.transform.position - area.Center).normalized * effector.forceMagnitude);
+                var inside = all.Where(c => Overlap(area, c)).Select(c => c.attachedRigidbody).Where(b => b != null && b.bodyType == RigidbodyType2D.Dynamic);
+                foreach (Rigidbody2D body in inside.Distinct())
+                    body.AddForce(((Vector2)body.transform.position - area.Center).normalized * effector.forceMagnitude);
             }
         }
 
