@@ -7,10 +7,10 @@ using static Session;
 public class PropsWorld3Tests {
     static Transform Level => GM.GetBirdTransform(0).parent;
 
-    static GameObject Thing(string name, float x, float y, Transform parent = null, string tag = null) {
+    static GameObject Thing(string name, float x, float y, Transform parent = null, string tag = null, bool trigger = true) {
         GameObject go = Obj(name, parent ?? Level, x, y, tag);
         Sprite(go);
-        Circle(go, 0.5f, true);
+        Circle(go, 0.5f, trigger);
         Body(go, RigidbodyType2D.Kinematic);
         Particles(go.transform);
         Add<AudioSource>(go, a => a.clip = Sound(name));
@@ -98,15 +98,13 @@ public class PropsWorld3Tests {
             prison = Obj("Cage", Level);
             Add<HingeJoint2D>(prison, h => h.useLimits = true);
             Add<HingeJoint2D>(prison, h => h.useLimits = true);
-            door = Thing("CageDoor", 4, 0);
+            door = Thing("CageDoor", 4, 0, null, null, false);
             Add<PortaDaJaulaM3L2>(door, p => {
                 p.prisao = prison;
                 p.porta = Obj("Bars", door.transform);
                 p.particles = Obj("Dust", door.transform);
             });
-            door.GetComponent<Collider2D>().isTrigger = false;
-            key = Thing("Key", 4, 1.5f, null, "Trigger");
-            key.GetComponent<Collider2D>().isTrigger = false;
+            key = Thing("Key", 4, 1.5f, null, "Trigger", false);
             door8 = Thing("Door", 8, 0);
             Add<DoorM3L8>(door8);
             mask = Thing("MaskEnd", 10, 0);
@@ -208,9 +206,7 @@ public class PropsWorld3Tests {
                 m.backSide = Obj("Back", m.transform);
                 m.pedraFilosofal = stone;
             });
-            GameObject solid = Thing("Voldemort", 0, 1, go.transform);
-            solid.GetComponent<Collider2D>().isTrigger = false;
-            voldemort = Add<VoldemortDamage>(solid, v => {
+            voldemort = Add<VoldemortDamage>(Thing("Voldemort", 0, 1, go.transform, null, false), v => {
                 v.slider = Obj("LifeBar", Level);
                 v.sliderHandler = Obj("Life", v.slider.transform).transform;
                 v.sliderHandler.localScale = new Vector3(3, 1, 1);
