@@ -86,7 +86,7 @@ public static class Scenes {
             c.enabled = false;
         });
         Add<CamAnimPosition>(camera, c => {
-            c.lerpSpeed = 1f;
+            c.lerpSpeed = 6f;
             c.enabled = false;
         });
         GameObject groundAncor = Obj("GroundAncor");
@@ -192,7 +192,7 @@ public static class Scenes {
             Add<HorizontalButtons>(Btn("Tab" + types[i], horizontal.transform).gameObject, h => h.id = id);
         }
         Set(inventory, "database", database);
-        Set(inventory, "slotPrefab", LoadPrefab("Inventory\\Slot"));
+        Set(inventory, "slotPrefab", LoadPrefab("Inventory/Slot"));
         Set(inventory, "capacity", Capacity);
         inventory.panelUseItem = panelUseItem;
         inventory.panelGetItem = panelGetItem;
@@ -215,38 +215,38 @@ public static class Scenes {
     // ---- prefabs and sounds under Resources ----
 
     static void Prefabs() {
-        foreach (string sound in new[] { "LaunchElastico", "MoveElastico", "BGM\\CallToAdventureFinalWinner", "BGM\\InvestigationsFinalLooser",
-            "Fofo\\Latido", "Fofo\\Rosnado", "Gaiola\\GaiolaExplode", "Gaiola\\GaiolaCollide", "Diabrete\\DiabreteRisada",
-            "Diabrete\\DiabreteGaiola", "Diabrete\\DiabretePopDie", "FinalStoneHold", "VaptEffect", "ExplodeEnd" })
-            Engine.RegisterResource("Sounds\\" + sound, Sound(sound, 2f));
+        foreach (string sound in new[] { "LaunchElastico", "MoveElastico", "BGM/CallToAdventureFinalWinner", "BGM/InvestigationsFinalLooser",
+            "Fofo/Latido", "Fofo/Rosnado", "Gaiola/GaiolaExplode", "Gaiola/GaiolaCollide", "Diabrete/DiabreteRisada",
+            "Diabrete/DiabreteGaiola", "Diabrete/DiabretePopDie", "FinalStoneHold", "VaptEffect", "ExplodeEnd" })
+            Engine.RegisterResource("Sounds/" + sound, Sound(sound, 2f));
 
         GameObject dot = Obj("Dot");
         Sprite(dot);
-        Engine.RegisterResource("BallTrailPoints\\Dot", dot);
+        Engine.RegisterResource("BallTrailPoints/Dot", dot);
 
         for (int w = 1; w <= Worlds; w++) {
-            Engine.RegisterResource("Mundo" + w + "\\BacksWorld" + w, Backs(w));
+            Engine.RegisterResource("Mundo" + w + "/BacksWorld" + w, Backs(w));
             GameObject grounds = Obj("GroundsWorld" + w);
             GameObject ground = Obj("Ground", grounds.transform, 0, -9f, "Ground");
             ground.layer = LayerMask.NameToLayer("Ground");
             Box(ground, 120f, 2f);
             Sprite(ground);
-            Engine.RegisterResource("Mundo" + w + "\\GroundsWorld" + w, grounds);
+            Engine.RegisterResource("Mundo" + w + "/GroundsWorld" + w, grounds);
             for (int l = 1; l <= LevelsPerWorld; l++)
-                Engine.RegisterResource("Mundo" + w + "\\Level" + l, Level(w, l));
+                Engine.RegisterResource("Mundo" + w + "/Level" + l, Level(w, l));
         }
         InventoryPrefabs();
 
         GameObject killer = Obj("MandragoraKiller", null, 0, 0, "Mandragora");
         Circle(killer, 40f, true);
         Body(killer, RigidbodyType2D.Kinematic);
-        Engine.RegisterResource("ItensDeCena\\Mandragora\\MandragoraKiller", killer);
+        Engine.RegisterResource("ItensDeCena/Mandragora/MandragoraKiller", killer);
         for (int i = 1; i <= 3; i++) {
             GameObject owl = Obj("OwlFly0" + i);
             Sprite(owl);
             Add<Animator>(owl);
             Add<OwlFlying>(owl);
-            Engine.RegisterResource("ItensDeCena\\OwlFly0" + i, owl);
+            Engine.RegisterResource("ItensDeCena/OwlFly0" + i, owl);
         }
     }
 
@@ -337,7 +337,7 @@ public static class Scenes {
             s.textAmount = Txt("Amount", slot.transform);
             s.button = Add<Button>(slot);
         });
-        Engine.RegisterResource("Inventory\\Slot", slot);
+        Engine.RegisterResource("Inventory/Slot", slot);
 
         foreach (string type in new[] { "Potion", "Spell" }) {
             GameObject control = Obj(type + "ItemCtrl");
@@ -346,7 +346,7 @@ public static class Scenes {
                 c.colorInSprite = true;
                 c.spriteInSprite = true;
             });
-            Engine.RegisterResource("Inventory\\ItemControll\\" + type + "ItemCtrl", control);
+            Engine.RegisterResource("Inventory/ItemControll/" + type + "ItemCtrl", control);
         }
 
         GameObject potion = Obj("Potion1");
@@ -354,13 +354,13 @@ public static class Scenes {
         Circle(xplode, 3f, true);
         Body(potion, RigidbodyType2D.Kinematic).useFullKinematicContacts = true;
         Add<Potion1>(potion);
-        Engine.RegisterResource("Inventory\\Itens\\Potion1", potion);
+        Engine.RegisterResource("Inventory/Itens/Potion1", potion);
 
         GameObject trail = Obj("SpellTrail");
         Add<TrailRenderer>(Obj("Trail", trail.transform));
         Particles(trail.transform);
         Add<SpellTrail>(trail);
-        Engine.RegisterResource("Inventory\\Itens\\SpellTrail", trail);
+        Engine.RegisterResource("Inventory/Itens/SpellTrail", trail);
 
         GameObject bombarda = Obj("Spell5");
         Add<ItemObj>(bombarda, i => i.itemId = 5);
@@ -369,13 +369,13 @@ public static class Scenes {
         Particles(bombarda.transform);
         Add<Bombarda>(bombarda);
         Circle(bombarda, 3f, true);
-        Engine.RegisterResource("Inventory\\Itens\\Spell5", bombarda);
+        Engine.RegisterResource("Inventory/Itens/Spell5", bombarda);
 
         GameObject leviosa = Obj("Spell6");
         Add<ItemObj>(leviosa, i => i.itemId = 6);
         Circle(leviosa, 4f, true);
         Body(leviosa, RigidbodyType2D.Kinematic);
         Add<Leviosa>(leviosa);
-        Engine.RegisterResource("Inventory\\Itens\\Spell6", leviosa);
+        Engine.RegisterResource("Inventory/Itens/Spell6", leviosa);
     }
 }

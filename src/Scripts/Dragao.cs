@@ -49,6 +49,8 @@ public class Dragao : MonoBehaviour {
 			transform.position = Vector3.Lerp (startPos, endPos, fracJourney);
 			if(Vector3.Distance(transform.position,endPos) < 0.03f){
 				goFollow = false;
+				if (endPos == finalPos.position)
+					return;
 				xplode.Play ();
 				colliderXplode.enabled = true;
 				StartFollowFinalPositon();

@@ -19,18 +19,18 @@ public class LevelConstruct : MonoBehaviour {
     void CreateScene(int levelId) {
 
         //Cria o backgound
-        string pathBack = "Mundo" + worldId +"\\BacksWorld"+worldId;
+        string pathBack = "Mundo" + worldId +"/BacksWorld"+worldId;
         GameObject backWorld = Instantiate(Resources.Load(pathBack, typeof(GameObject))) as GameObject;
         backWorld.transform.SetParent(Camera.main.transform, false);
 
         //Cria o chao do mundo
-        string pathGround = "Mundo" + worldId +"\\GroundsWorld"+worldId;
+        string pathGround = "Mundo" + worldId +"/GroundsWorld"+worldId;
         GameObject groundWorld = Instantiate(Resources.Load(pathGround, typeof(GameObject))) as GameObject;
         groundWorld.transform.position = Vector3.zero;
         groundWorld.transform.SetParent(groundAncor, false);
 
         //Cria a fase        
-        string path             = "Mundo" + worldId +"\\Level"+ levelId;
+        string path             = "Mundo" + worldId +"/Level"+ levelId;
         GameObject levelCreator = Instantiate(Resources.Load(path, typeof(GameObject))) as GameObject;       
         
         GM.SetActive(true);

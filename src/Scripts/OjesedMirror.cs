@@ -35,13 +35,13 @@ public class OjesedMirror : MonoBehaviour {
 		audioSource = GetComponent <AudioSource>();
 		pedraFilosofal.SetActive (false);
 		backSide.SetActive (false);
-		startRot = transform.rotation.y;
+		startRot = transform.rotation.eulerAngles.y;
 	}
 	
 	void Update () {
 		if(rotate){
 			RotateMirror ();
-			if (transform.rotation.y <= startRot * -1) {
+			if (transform.rotation.y <= Quaternion.Euler (0, startRot, 0).y * -1) {
 				rotate = false;
 				if (!backSide.activeSelf) {
 					backSide.SetActive (true);
@@ -58,7 +58,7 @@ public class OjesedMirror : MonoBehaviour {
 
 	void RotateMirror(){
 		Quaternion rot = transform.rotation;
-		float z = rot.eulerAngles.y;
+		float z = 2 * Mathf.Atan2 (rot.y, rot.w) * Mathf.Rad2Deg;
 		z +=	speedRotate * Time.deltaTime;
 		rot = Quaternion.Euler(0, z, 0); 
 		transform.rotation = rot; 

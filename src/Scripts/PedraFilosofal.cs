@@ -20,7 +20,7 @@ public class PedraFilosofal : MonoBehaviour {
 
 	void OnTriggerEnter2D(Collider2D coll){
 		if (coll.CompareTag ("Projectile") && toDo) {
-			string pathStr = "Sounds\\FinalStoneHold";
+			string pathStr = "Sounds/FinalStoneHold";
    			AudioClip audioClip = (AudioClip)Resources.Load (pathStr , typeof(AudioClip)) as AudioClip;
    			audioSource.clip = audioClip;
 			audioSource.Play ();

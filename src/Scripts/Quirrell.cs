@@ -136,12 +136,12 @@ public class Quirrell : MonoBehaviour {
 			transform.position = new Vector3 (transform.position.x - 0.7f, transform.position.y, transform.position.z);
 			noTurbanDirection = -1;
 			SideView ();
-			SpriteRight ();
+			SpriteLeft ();
 			walkWithoutTurban = true;
 		}
 	}
 	IEnumerator RandFrontAndSidePosition(){
-		while (GameManager.instance.gameState == GameState.PLAYING || !voldemortIsDead) {
+		while (GameManager.instance.gameState == GameState.PLAYING && !voldemortIsDead) {
 			float randTime = Random.Range (2f, 4f);
 			
 			yield return new WaitForSeconds (randTime);
@@ -170,11 +170,11 @@ public class Quirrell : MonoBehaviour {
 	}
 
 	void SpriteLeft(){
-		transform.localScale = new Vector2 (transform.localScale.x * -1, transform.localScale.y);
+		transform.localScale = new Vector2 (Mathf.Abs (transform.localScale.x), transform.localScale.y);
 	}
 
 	void SpriteRight(){
-		transform.localScale = new Vector2 (-transform.localScale.x, transform.localScale.y);
+		transform.localScale = new Vector2 (-Mathf.Abs (transform.localScale.x), transform.localScale.y);
 	}
 
 
@@ -195,14 +195,14 @@ public class Quirrell : MonoBehaviour {
 	}
 
 	void AudioVoldemortVapt(){
-		string pathStr = "Sounds\\VaptEffect";
+		string pathStr = "Sounds/VaptEffect";
    		AudioClip audioClip = (AudioClip)Resources.Load (pathStr , typeof(AudioClip)) as AudioClip;
    		audioSourceEffect.clip = audioClip;
 		audioSourceEffect.Play ();	
 	}
 
 	void AudioVoldemortExplode(){
-		string pathStr = "Sounds\\ExplodeEnd";
+		string pathStr = "Sounds/ExplodeEnd";
    		AudioClip audioClip = (AudioClip)Resources.Load (pathStr , typeof(AudioClip)) as AudioClip;
    		audioSourceEffect.clip = audioClip;
 		audioSourceEffect.Play ();	

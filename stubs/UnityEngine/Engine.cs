@@ -401,6 +401,10 @@ namespace UnityEngine {
             invokes.RemoveAll(p => p.owner == owner);
         }
 
+        internal static bool IsInvoking(MonoBehaviour owner, string method) {
+            return invokes.Any(p => p.owner == owner && p.method == method);
+        }
+
         static void RunInvokes() {
             foreach (Pending p in invokes.ToList()) {
                 if (!invokes.Contains(p) || Time.time < p.time - 1e-5f)

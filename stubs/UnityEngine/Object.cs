@@ -370,6 +370,10 @@ namespace UnityEngine {
             Engine.CancelInvoke(this);
         }
 
+        public bool IsInvoking(string methodName) {
+            return Engine.IsInvoking(this, methodName);
+        }
+
         public static void print(object message) {
             Debug.Log(message);
         }

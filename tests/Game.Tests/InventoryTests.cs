@@ -170,6 +170,15 @@ public class InventoryTests {
         NoErrors();
     }
 
+    [Fact]
+    public void ASpellWithoutItsTrailIsDropped() {
+        Play();
+        Engine.RegisterResource("Inventory/Itens/SpellTrail", null);
+        Do("menu Leviosa", "tap Spell.0", "tap Use");
+        Assert.Null(Bird(0).GetComponentInChildren<ItemControll>());
+        NoErrors();
+    }
+
     class Vec : System.Collections.Generic.IEqualityComparer<Vector2> {
         public bool Equals(Vector2 a, Vector2 b) => Vector2.Distance(a, b) < 0.15f;
         public int GetHashCode(Vector2 v) => 0;

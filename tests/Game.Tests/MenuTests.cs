@@ -42,6 +42,14 @@ public class MenuTests {
         Assert.Equal(1, PlayerPrefs.GetInt("Classification11"));
         Assert.Equal(1, PlayerPrefs.GetInt("BlockLevel12"));
         Assert.Equal(0, PlayerPrefs.GetInt("BlockLevel1"));
+        PlayerPrefs.SetInt("Classification11", 3);
+        Do("tap Restart");
+        GM.gameState = GameState.WIN;
+        Do("wait 4", "tap Restart");
+        GM.gameState = GameState.LOST;
+        Do("wait 4");
+        Assert.Equal(3, PlayerPrefs.GetInt("Classification11"));
+        Assert.Equal(1, PlayerPrefs.GetInt("BlockLevel12"));
 
         foreach (int world in new[] { 1, 2 }) {
             PlayerPrefs.SetInt("BlockLevel" + world + "10", 1);

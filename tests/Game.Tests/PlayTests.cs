@@ -31,6 +31,7 @@ public class PlayTests {
         Assert.True(Bird(0).GetComponent<CircleCollider2D>().enabled);
         Assert.Null(Bird(0).GetComponent<SpringJoint2D>());
         Assert.False(band.enabled);
+        Assert.EndsWith("LaunchElastico", Find<CatapultSound>().GetComponent<AudioSource>().clip.name);
         Assert.True(Bird(0).position.x > -18);
         Assert.True(Object.FindObjectsOfType<SpriteRenderer>().Count(s => s.name == "Dot(Clone)") > 3);
         Assert.NotEqual(waitingY, Bird(2).position.y);
@@ -104,6 +105,8 @@ public class PlayTests {
         Assert.Contains("RecordLabel=New Record", won);
         Assert.Contains("final panel: stars 1\n", won);
         Assert.Contains("FinalPanel/Score=9000", won);
+        Assert.False(GM.IsInvoking("GameWin"));
+        Assert.EndsWith("CallToAdventureFinalWinner", Find<FinalPanel>().audioFinal.clip.name);
         Assert.Contains("Level=2", Do("tap Next", "show"));
         Assert.Contains("scene Levels", LoseAndTap("Levels"));
         Do("tap Level2");
@@ -136,6 +139,10 @@ public class PlayTests {
         Assert.True(camera.transform.position.x > panned);
         Do("wait 3");
         Assert.Equal(limits.maxX, camera.transform.position.x, 1);
+        camera.transform.position = new Vector3(limits.maxX, 2, -10);
+        Do("touch 0 0", "drag 0.1 0", "release", "wait 15");
+        Assert.InRange(camera.transform.position.x, limits.minX + 1, limits.maxX - 1);
+        Assert.Equal(2f, camera.transform.position.y);
 
         Do("touch -10 0 10 0", "drag -5 0 5 0", "drag -1 0 1 0");
         Assert.True(camera.orthographicSize > 10.5f && camera.orthographicSize < 16f);

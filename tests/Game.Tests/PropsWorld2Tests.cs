@@ -28,12 +28,14 @@ public class PropsWorld2Tests {
     [Fact]
     public void CagesBreakAndFreePixiesAndOwls() {
         Play();
-        GameObject pixieCage = null, owlCage = null, pixie = null, chaser = null, owl = null;
+        GameObject pixieCage = null, owlCage = null, pixie = null, chaser = null, owl = null, loose = null;
         Prop(() => {
             pixieCage = Cage("PixieCage", 0);
             pixie = Pixie("Pixie", 0, false);
             chaser = Pixie("Chaser", 0.2f, true);
             Add<GaiolaDiabreteControll>(pixieCage, c => c.diabretes = new[] { pixie, chaser });
+            loose = Pixie("Loose", 10, false);
+            loose.GetComponent<Diabrete>().withoutCage = true;
             owlCage = Cage("OwlCage", 5);
             owl = Obj("Owl", owlCage.transform);
             Add<Animator>(Obj("Eyes", owl.transform));
@@ -41,6 +43,7 @@ public class PropsWorld2Tests {
             Add<GaiolaOwlControll>(owlCage, c => c.owlsIdle = new[] { idle });
         });
         Do("wait 0.1");
+        Assert.True(loose.GetComponent<Diabrete>().IsFree);
         Collide(pixieCage, BirdObject(1));
         Assert.Equal(2000, GM.GetCurrentScore());
         Assert.False(pixieCage.GetComponent<Gaiola>().sprites.activeSelf);
@@ -61,7 +64,7 @@ public class PropsWorld2Tests {
         Do("wait 0.7");
         Assert.True(Dead(1));
 
-        var potion = (GameObject)Object.Instantiate(Resources.Load("Inventory\\Itens\\Potion1", typeof(GameObject)));
+        var potion = (GameObject)Object.Instantiate(Resources.Load("Inventory/Itens/Potion1", typeof(GameObject)));
         Engine.Call(potion.GetComponent<Potion1>(), "OnTriggerEnter2D", pixie.GetComponent<Collider2D>());
         Assert.Equal(4000, GM.GetCurrentScore());
         float y = pixie.transform.position.y;

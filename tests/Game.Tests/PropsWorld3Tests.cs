@@ -185,6 +185,10 @@ public class PropsWorld3Tests {
         Assert.True(fire.enabled && dragon.GetComponentInChildren<ParticleSystem>().isPlaying);
         Do("wait 1");
         Assert.True(dragon.transform.position.x > 12);
+        Do("wait 4");
+        dragon.GetComponentInChildren<ParticleSystem>().Stop();
+        Do("wait 0.1");
+        Assert.False(dragon.GetComponentInChildren<ParticleSystem>().isPlaying);
         NoErrors();
     }
 
@@ -203,6 +207,7 @@ public class PropsWorld3Tests {
             GameObject stone = Thing("Stone", 8, 0);
             Add<PedraFilosofal>(stone, p => p.explodeParticle = stone.GetComponentInChildren<ParticleSystem>());
             mirror = Add<OjesedMirror>(Thing("Mirror", 8, 0), m => {
+                m.transform.rotation = Quaternion.Euler(0, 30, 0);
                 m.backSide = Obj("Back", m.transform);
                 m.pedraFilosofal = stone;
             });
@@ -238,10 +243,13 @@ public class PropsWorld3Tests {
         Assert.True(quirrell.quirrellFront.activeSelf);
         Do("wait 1.3");
         Assert.True(mirror.MirrorClosed && mirror.backSide.activeSelf);
+        Assert.Equal(30f, mirror.transform.rotation.eulerAngles.y, 2);
         Enter(mirror.gameObject, BirdObject(3));
         Do("wait 1.8");
         Assert.False(mirror.MirrorClosed);
         Assert.True(quirrell.transform.position.x < 7.9f && quirrell.WalkWithoutTurban);
+        quirrell.gameObject.SendMessage("SpriteLeft");
+        Assert.True(quirrell.transform.localScale.x > 0);
 
         Enter(body, BirdObject(3));
         for (int i = 0; i < 3; i++) {

@@ -23,7 +23,7 @@ public class RulesTests {
         Engine.Call(GM, "GameWin");
         Assert.True(GM.GetIsRecordVerify());
         Assert.Equal(6000, PlayerPrefs.GetInt("Score11"));
-        Assert.Equal(13000, PlayerPrefs.GetInt("Score1"));
+        Assert.Equal(8000, PlayerPrefs.GetInt("Score1"));
         NoErrors();
     }
 

@@ -34,7 +34,7 @@ public class BallTrailPoints : MonoBehaviour {
     }
 
     void InstantiateDots() {
-        string path = "BallTrailPoints\\Dot";
+        string path = "BallTrailPoints/Dot";
         for (int i = 0; i < dots.Length; i++) {
 
             dots[i] = Instantiate(Resources.Load(path, typeof(Transform))) as Transform;

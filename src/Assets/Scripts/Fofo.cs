@@ -42,7 +42,7 @@ public class Fofo : MonoBehaviour {
     }
 
     private AudioClip GetAudioClip(string audioName) {
-        string path = "Sounds\\Fofo\\" + audioName;
+        string path = "Sounds/Fofo/" + audioName;
         AudioClip aux = Resources.Load(path, typeof(AudioClip)) as AudioClip;
 
         return aux;

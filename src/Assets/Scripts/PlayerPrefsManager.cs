@@ -61,9 +61,10 @@ public class PlayerPrefsManager : MonoBehaviour {
 
     #region Score Value    
     public void SetRecordScore(int score) {        
+        int lastScore = GetRecordScore();
         PlayerPrefs.SetInt("Score" + this.WorldId.ToString() + this.LevelId.ToString(), score);   
         int scoreWorld = PlayerPrefs.GetInt("Score" + this.WorldId.ToString());        
-        scoreWorld = scoreWorld + score;        
+        scoreWorld = scoreWorld + score - lastScore;        
         PlayerPrefs.SetInt("Score" + this.WorldId.ToString(), scoreWorld);
     }
 

@@ -144,8 +144,8 @@ public class GameManager : MonoBehaviour
         {
             case GameState.START_GAME:    StartGame(); break;
             case GameState.PLAYING:       Playing();     break;
-            case GameState.WIN:     Invoke("GameWin",3.0f);    break;
-            case GameState.LOST:    Invoke("GameLost",3.0f);   break;
+            case GameState.WIN:     if (!IsInvoking("GameWin")) Invoke("GameWin",3.0f);    break;
+            case GameState.LOST:    if (!IsInvoking("GameLost")) Invoke("GameLost",3.0f);   break;
             default:break;
         }          
     }
@@ -274,6 +274,7 @@ public class GameManager : MonoBehaviour
         if(dist < 0.2f)
         {
             animBallLerp = false;
+            currentLerpTime = 0;
             
             EnablecurrentBallScript();
 

@@ -63,7 +63,7 @@ public class Mandragora : MonoBehaviour {
     }
     private void PreInstantiateKiller(string objName) {
 
-        string path = "ItensDeCena\\Mandragora\\" + objName;
+        string path = "ItensDeCena/Mandragora/" + objName;
         mandragoraKiller = Instantiate(Resources.Load(path, typeof(GameObject))) as GameObject;
         mandragoraKiller.SetActive(false);
         mandragoraKiller.transform.position = Vector3.zero;

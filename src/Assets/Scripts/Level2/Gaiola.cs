@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class Gaiola : MonoBehaviour {
     [SerializeField]
-    public int scoreValue;
+    public int scoreValue = 2000;
 
     public GameObject sprites;
     private AudioSource audioGaiola;
@@ -12,16 +12,12 @@ public class Gaiola : MonoBehaviour {
     private GameManager GM;
 
     [SerializeField]
-    public float maxImpact;
+    public float maxImpact = 5f;
 
     [Header("Anula bird na colisao")] public bool stopBird;
-    [Header("Opcao som ao coldir")] public bool withCollideSound;
+    [Header("Opcao som ao coldir")] public bool withCollideSound = true;
 
     private void Awake() {
-        scoreValue = 2000;
-        maxImpact = 5f;
-        stopBird = false;
-        withCollideSound = true;
         audioGaiola = GetComponent<AudioSource>();
     }
 
@@ -73,7 +69,7 @@ public class Gaiola : MonoBehaviour {
 
 
     public void PlayAudioResources(string audioName) {
-        string path = "Sounds\\Gaiola\\" + audioName;
+        string path = "Sounds/Gaiola/" + audioName;
         AudioClip aux = Resources.Load(path, typeof(AudioClip)) as AudioClip;
         audioGaiola.clip = aux;
         audioGaiola.Play();

@@ -22,6 +22,8 @@ public class Lampeao : MonoBehaviour {
     }
 
     private void Xplode() {
+        if (xplode.activeSelf)
+            return;
         xplode.SetActive(true);
         GetComponent<Renderer>().enabled = false;
         GetComponent<Rigidbody2D>().isKinematic = true;

@@ -29,8 +29,6 @@ public class Diabrete : MonoBehaviour
 		isFree = false;
 		isLerpFly = true;
         isFollowBird = false;
-		withoutCage = false;
-		addFollowBird = false;
 
 	}
 
@@ -63,8 +61,8 @@ public class Diabrete : MonoBehaviour
 		if(withoutCage)
 		{	
 			RandomEndPositionStage2();
-			ChangeParametersInFree();
             isFree = true;
+			ChangeParametersInFree();
             isLerpFly = true;
 		}
 		else
@@ -213,7 +211,7 @@ public class Diabrete : MonoBehaviour
 	}
 	public void GetAudioResources(string audioName)
 	{
-		string audioPath = "Sounds\\Diabrete\\"+audioName;
+		string audioPath = "Sounds/Diabrete/"+audioName;
 		AudioClip audio =  (AudioClip)Resources.Load(audioPath, typeof(AudioClip)) as AudioClip;
 		audioDiabrete.clip = audio;
 	}

@@ -36,6 +36,8 @@ public class BoxTNT : MonoBehaviour
 
         void Xplode()
         {
+            if (xplode.activeSelf)
+                return;
             xplode.SetActive(true);
             GetComponent<Renderer>().enabled = false;
             GetComponent<Rigidbody2D>().isKinematic = true;

@@ -29,7 +29,7 @@ public class OwlIdle : MonoBehaviour
 
 	void PreInstantiateFlyOwl()
 	{
-		string OwlNum = "ItensDeCena\\OwlFly"+owlNumber;
+		string OwlNum = "ItensDeCena/OwlFly"+owlNumber;
 		owlFly = (GameObject) Instantiate( Resources.Load(OwlNum,typeof(GameObject)) ) as GameObject;
 		owlFly.transform.SetParent(this.transform.parent);
 		owlFly.transform.position = this.transform.position;

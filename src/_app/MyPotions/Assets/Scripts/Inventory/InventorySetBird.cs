@@ -77,7 +77,7 @@ public class InventorySetBird : MonoBehaviour {
             return;
         }
 
-        string path = "Inventory\\ItemControll\\" + item.itemType.ToString() + "ItemCtrl";
+        string path = "Inventory/ItemControll/" + item.itemType.ToString() + "ItemCtrl";
 
         if(Resources.Load(path, typeof(GameObject)) == null){
             Debug.Log("Nenhum item deste tipo foi encontrado em Resources :: InventorySetBird.AddItemInBird()");

@@ -137,10 +137,10 @@ public class ItemControll : MonoBehaviour {
         string path = string.Empty;
 
         if(item.itemType == Item.ItemType.Spell){
-            path = "Inventory\\Itens\\" + item.itemType.ToString() + "Trail";
+            path = "Inventory/Itens/" + item.itemType.ToString() + "Trail";
             InstantiateItem(path);
             
-            if(itemObj.GetComponent<SpellTrail>() != null){
+            if(itemObj != null && itemObj.GetComponent<SpellTrail>() != null){
                 spellTrail = itemObj.GetComponent<SpellTrail>();
                 spellTrail.ItemDb = item;
             }
@@ -149,7 +149,7 @@ public class ItemControll : MonoBehaviour {
             }
         }
         else{
-            path = "Inventory\\Itens\\" + item.itemType.ToString() + item.itemId.ToString();
+            path = "Inventory/Itens/" + item.itemType.ToString() + item.itemId.ToString();
             InstantiateItem(path);
         }
 

@@ -45,7 +45,7 @@ public class SpellTrail : MonoBehaviour {
     }
 
     private void InstantiateItemObj(){
-        string path = "Inventory\\Itens\\" + itemDb.itemType.ToString() + itemDb.itemId.ToString();
+        string path = "Inventory/Itens/" + itemDb.itemType.ToString() + itemDb.itemId.ToString();
 
         if(Resources.Load(path, typeof(GameObject)) == null){
             Debug.Log("Nenhum item deste tipo foi encontrado em Resources :: Spelltrail.InstantiateItemObj()");

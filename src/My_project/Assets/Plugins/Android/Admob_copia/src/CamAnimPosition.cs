@@ -42,7 +42,7 @@ public class CamAnimPosition : MonoBehaviour {
 		Vector3 targetPosition = new Vector3 (catapultPos.position.x, currentPos.y, currentPos.z);
 		float t = Time.deltaTime * lerpSpeed;
 		t = 1.0f - ((float) Mathf.Cos( t * Mathf.PI * 0.5f));
-		currentPos = Vector3.Lerp (currentPos, targetPosition, Time.deltaTime);
+		currentPos = Vector3.Lerp (currentPos, targetPosition, t);
 		_Camera.transform.position = currentPos;
 		StopAnim ();
 	}
@@ -57,6 +57,7 @@ public class CamAnimPosition : MonoBehaviour {
 	void LateUpdate(){
 		Vector3 cameraPosition = _Camera.transform.position;
 		cameraPosition.x = Mathf.Clamp (cameraPosition.x, cameraLimits.minX, cameraLimits.maxX);
+		_Camera.transform.position = cameraPosition;
 	}
 
 }

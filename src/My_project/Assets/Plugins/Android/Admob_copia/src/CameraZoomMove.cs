@@ -51,6 +51,7 @@ public class CameraZoomMove : MonoBehaviour {
 				float t = Time.deltaTime;
 				float currentScrollVelocity =  Mathf.Lerp(scrollVelocity, 0, t);
 				_camera.transform.position += -(Vector3)scrollDirection.normalized * (currentScrollVelocity * impulseMoveForce) * Time.deltaTime;
+				scrollVelocity = currentScrollVelocity;
 				if (t >= 1)
 					scrollVelocity = 0;
 			}
@@ -68,7 +69,7 @@ public class CameraZoomMove : MonoBehaviour {
 				movement = invertMoveX ? movement : movement * -1;				
 				_camera.transform.position += new Vector3 (movement, 0, 0);
 				scrollDirection = touches[0].deltaPosition.normalized;
-				scrollDirection.y = _camera.transform.position.y;
+				scrollDirection.y = 0;
 				if(touches[0].deltaTime != 0)
 					scrollVelocity = touches[0].deltaPosition.magnitude / touches[0].deltaTime;
 				else
@@ -92,11 +93,11 @@ public class CameraZoomMove : MonoBehaviour {
 			float currentMagnitude = (touchZero.position - touchOne.position).magnitude;
 			
 			float difference = prevMagnitude - currentMagnitude;
-			_camera.transform.position += _camera.transform.TransformDirection (new Vector3 ((touchZeroPrevPos.x - touchOnePrevPos.x - cameraViewSize.y)
+			_camera.transform.position += _camera.transform.TransformDirection (new Vector3 ((touchZeroPrevPos.x + touchOnePrevPos.x - cameraViewSize.x)
 			                                                                      * _camera.orthographicSize / cameraViewSize.y, 0, 0));
 			_camera.orthographicSize += difference * orthoZoonSpeed;
 			_camera.orthographicSize = Mathf.Clamp (_camera.orthographicSize, minZoom, maxZoom) - .001f;
-			_camera.transform.position -= _camera.transform.TransformDirection (new Vector3 ((touchZero.position.x - touchOne.position.x - cameraViewSize.y)
+			_camera.transform.position -= _camera.transform.TransformDirection (new Vector3 ((touchZero.position.x + touchOne.position.x - cameraViewSize.x)
 			                                                                      * _camera.orthographicSize / cameraViewSize.y, 0, 0));
 			
 			cameraLimits.CalculateLevelBounds ();

@@ -18,9 +18,9 @@ public class CatapultSound : MonoBehaviour {
 	}
 
 	void GetAudioClips(){
-		var path = "Sounds\\LaunchElastico";
+		var path = "Sounds/LaunchElastico";
 		launchCLip = Resources.Load(path, typeof (AudioClip)) as AudioClip;
-		var path2 = "Sounds\\MoveElastico";
+		var path2 = "Sounds/MoveElastico";
 		moveClip = Resources.Load(path2, typeof (AudioClip)) as AudioClip;
 	}
 

@@ -66,7 +66,9 @@ public class FinalPanel : MonoBehaviour {
 		}else{
 			classification = 1;
 		}
-		playerPrefsManager.SetClassification (classification);
+		if (classification > playerPrefsManager.GetClassification (LevelId)) {
+			playerPrefsManager.SetClassification (classification);
+		}
 		StartCoroutine (SetStars ());
 
 	}
@@ -98,7 +100,9 @@ public class FinalPanel : MonoBehaviour {
 		}
 	}
 	void SetLooser(){
-		playerPrefsManager.SetBlockLevel (0);
+		if (playerPrefsManager.GetBlockLevel (LevelId + 1) == 0) {
+			playerPrefsManager.SetBlockLevel (0);
+		}
 		voldemort.SetActive (true);
 		nextButton.interactable = false;
 		labelFinal.text = "You Loose";
@@ -119,7 +123,7 @@ public class FinalPanel : MonoBehaviour {
 	}
 
 	public void GetAudioResources(string soundName){
-        var path = "Sounds\\BGM\\" + soundName;
+        var path = "Sounds/BGM/" + soundName;
         AudioClip musicBgResource = Resources.Load (path, typeof(AudioClip)) as AudioClip;
 		audioFinal.clip = musicBgResource;
 	}
