@@ -347,6 +347,10 @@ namespace UnityEngine {
             return coroutine;
         }
 
+        internal static void StopCoroutines(MonoBehaviour owner) {
+            coroutines.RemoveAll(c => c.owner == owner);
+        }
+
         static bool Ready(Coroutine c) {
             switch (c.waitFor) {
                 case WaitForSeconds _: return Time.time >= c.until - 1e-5f;

@@ -358,6 +358,10 @@ namespace UnityEngine {
             return Engine.StartCoroutine(this, (IEnumerator)Engine.Call(this, methodName, value));
         }
 
+        public void StopAllCoroutines() {
+            Engine.StopCoroutines(this);
+        }
+
         public void Invoke(string methodName, float time) {
             Engine.Invoke(this, methodName, time, -1f);
         }

@@ -79,7 +79,7 @@ public class InventoryTests {
         Assert.Contains("Nenhum panelCategory da categoria Potion", Do("menu Potionblue"));
         Assert.Contains("Nenhum panelCategory da categoria Spell", Do("menu Leviosa", "menu Leviosa"));
         Assert.Equal("inventory: Potion.0 Blue potion x100  Spell.0 Leviosa x3", Slots());
-        Assert.Equal(102, Inventory.slotInfoMatrix[0, 0].amount);
+        Assert.Equal(100, Inventory.slotInfoMatrix[0, 0].amount);
         NoErrors();
     }
 

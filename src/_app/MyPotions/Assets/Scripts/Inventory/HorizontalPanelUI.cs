@@ -29,6 +29,7 @@ public class HorizontalPanelUI : MonoBehaviour {
             if(cat.id == id){
                 this.panelOpen = true;
                 cat.GetComponentInChildren<Mask>().enabled = false;
+                StopAllCoroutines(); //O timer de um panel aberto antes não fecha este
                 StartCoroutine(TimeToDisable());
             }else{
                 cat.GetComponentInChildren<Mask>().enabled = true;

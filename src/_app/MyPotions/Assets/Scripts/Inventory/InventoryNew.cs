@@ -78,7 +78,7 @@ public class InventoryNew : MonoBehaviour {
         }
 
         //Recupera valores de último inventário salvo
-        int rows = PlayerPrefs.GetInt("savedRows");
+        int rows = Math.Min(PlayerPrefs.GetInt("savedRows"), categoryParentsList.Count); //Só as categorias que existem na cena
         int columns = PlayerPrefs.GetInt("savedColuns");
 
         jsonString = PlayerPrefs.GetString("inventory");
@@ -244,6 +244,7 @@ public class InventoryNew : MonoBehaviour {
             SlotInfo slotInfo = FindSuitableSlot(itemId, item.itemType, item.isStackable); //Verifica se tem um slot que não tem pelo menos um item daquele
 
             if(slotInfo != null){
+                qtd = Math.Min(qtd, slotInfo.maxAmount - slotInfo.amount); //Um stack não passa de maxAmount
                 slotInfo.amount += qtd;
                 slotInfo.itemId = itemId; //Devido a comparação apenas do itemId acima, talvez seja necessário isso aqui
                 slotInfo.isEmpty = false;

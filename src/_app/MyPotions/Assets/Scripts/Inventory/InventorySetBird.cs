@@ -26,6 +26,7 @@ public class InventorySetBird : MonoBehaviour {
         if(item == null){
             yield return null;
             itemInUse = false;
+            yield break;
         }
         
         GetBirdComponents();
