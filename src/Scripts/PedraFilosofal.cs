@@ -21,7 +21,7 @@ public class PedraFilosofal : MonoBehaviour {
 	void OnTriggerEnter2D(Collider2D coll){
 		if (coll.CompareTag ("Projectile") && toDo) {
 			string pathStr = "Sounds/FinalStoneHold";
-   			AudioClip audioClip = (AudioClip)Resources.Load (pathStr , typeof(AudioClip)) as AudioClip;
+   			AudioClip audioClip = Resources.Load (pathStr , typeof(AudioClip)) as AudioClip;
    			audioSource.clip = audioClip;
 			audioSource.Play ();
 

@@ -196,14 +196,14 @@ public class Quirrell : MonoBehaviour {
 
 	void AudioVoldemortVapt(){
 		string pathStr = "Sounds/VaptEffect";
-   		AudioClip audioClip = (AudioClip)Resources.Load (pathStr , typeof(AudioClip)) as AudioClip;
+   		AudioClip audioClip = Resources.Load (pathStr , typeof(AudioClip)) as AudioClip;
    		audioSourceEffect.clip = audioClip;
 		audioSourceEffect.Play ();	
 	}
 
 	void AudioVoldemortExplode(){
 		string pathStr = "Sounds/ExplodeEnd";
-   		AudioClip audioClip = (AudioClip)Resources.Load (pathStr , typeof(AudioClip)) as AudioClip;
+   		AudioClip audioClip = Resources.Load (pathStr , typeof(AudioClip)) as AudioClip;
    		audioSourceEffect.clip = audioClip;
 		audioSourceEffect.Play ();	
 	}

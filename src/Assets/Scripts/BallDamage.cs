@@ -139,7 +139,7 @@ public class BallDamage : MonoBehaviour {
     }
 
     void SetGMProjectileState(ProjectileState thisState) {
-        if (this.ballIndex == GM.CurrentBirdIndex() || (int) GM.GetCurrentprojectileState(this.ballIndex + 1) < 2) { // se for ultimo projetil, ou o proximo nao foi usado, mude seu estado
+        if (this.ballIndex == GM.CurrentBirdIndex() || GM.GetCurrentprojectileState(this.ballIndex + 1) < CurrentProjectileState.FLYING) { // se for ultimo projetil, ou o proximo nao foi usado, mude seu estado
             GM.projectileState = thisState;
         } else {
             // do nothing

@@ -41,7 +41,7 @@ public class CamAnimPosition : MonoBehaviour {
 		Vector3 currentPos = _Camera.transform.position;
 		Vector3 targetPosition = new Vector3 (catapultPos.position.x, currentPos.y, currentPos.z);
 		float t = Time.deltaTime * lerpSpeed;
-		t = 1.0f - ((float) Mathf.Cos( t * Mathf.PI * 0.5f));
+		t = 1.0f - Mathf.Cos( t * Mathf.PI * 0.5f);
 		currentPos = Vector3.Lerp (currentPos, targetPosition, t);
 		_Camera.transform.position = currentPos;
 		StopAnim ();

@@ -24,7 +24,7 @@ public class InventoryNew : MonoBehaviour {
 
     void Start(){
         categoryParentsList = new List<CategoryParentPanel>(FindObjectsOfType<CategoryParentPanel>());
-        categoryParentsList = categoryParentsList.OrderBy(x => x.GetComponent<CategoryParentPanel>().id).ToList();
+        categoryParentsList = categoryParentsList.OrderBy(x => x.id).ToList();
 
         inventorySetBird = GetComponent<InventorySetBird>();
         horizontalButtons = new List<HorizontalButtons>(FindObjectsOfType<HorizontalButtons>());
@@ -51,7 +51,7 @@ public class InventoryNew : MonoBehaviour {
         for(int i=0; i < categoryParentsList.Count; i++){
             for(int j=0; j < capacity; j++){
 
-                Transform myParent = categoryParentsList[i].transform.GetChild(0).transform; //Com.GetChild(0) - const.MaskChild1 :: Selecionando MaskChild1 que está como filha de cada ParentVerticalMask
+                Transform myParent = categoryParentsList[i].transform.GetChild(0); //Com.GetChild(0) - const.MaskChild1 :: Selecionando MaskChild1 que está como filha de cada ParentVerticalMask
                 GameObject slotObj = Instantiate(slotPrefab, myParent); //instância slotPrefab com a devida parent que recebeu do loop
                 
                 Slot slot = slotObj.GetComponent<Slot>(); 
@@ -98,7 +98,7 @@ public class InventoryNew : MonoBehaviour {
 
         for (int i = 0; i < rows; i++){
             for (int j = 0; j < columns; j++){
-                Transform myParent = categoryParentsList[i].transform.GetChild(0).transform;
+                Transform myParent = categoryParentsList[i].transform.GetChild(0);
                 GameObject slotObj = Instantiate(slotPrefab, myParent);
                 Slot slot = slotObj.GetComponent<Slot>();
                 //Tenta encontrar o item na matriz
@@ -129,7 +129,7 @@ public class InventoryNew : MonoBehaviour {
             //Instanciar essas novas categorias com a capacidade padrão
             for(int i = rows; i < categoryParentsList.Count; i++){
                 for(int j = 0; j < columns; j++){
-                    Transform myParent = categoryParentsList[i].transform.GetChild(0).transform;
+                    Transform myParent = categoryParentsList[i].transform.GetChild(0);
                     GameObject slotObj = Instantiate(slotPrefab, myParent);
                     
                     Slot slot = slotObj.GetComponent<Slot>();
@@ -153,7 +153,7 @@ public class InventoryNew : MonoBehaviour {
             //Instanciar esses slots
             for(int i = 0; i < categoryParentsList.Count; i++){
                 for(int j = columns; j < capacity; j++){
-                    Transform myParent = categoryParentsList[i].transform.GetChild(0).transform;
+                    Transform myParent = categoryParentsList[i].transform.GetChild(0);
                     GameObject slotObj = Instantiate(slotPrefab, myParent);
                     
                     Slot slot = slotObj.GetComponent<Slot>();
@@ -208,7 +208,7 @@ public class InventoryNew : MonoBehaviour {
         int position = categoryParentsList.FindIndex(x => x.itemType == infoSlot.itemType);
         
         Transform panelParent = categoryParentsList[position].transform;
-        Transform childPanel = panelParent.GetChild(0).transform;
+        Transform childPanel = panelParent.GetChild(0);
 
         if(!(bool)panelParent || !(bool)childPanel){ //!(bool) -> false -> Ou seja, DEVE NÃO SER NENHUM DOS DOIS; Significa que são nulos
             Debug.LogError("Nenhum panel parent retornado em FindSlotUI ou nenhum panelChild do panel category encontrado");

@@ -7,7 +7,7 @@ public class Potion1 : MonoBehaviour {
     private Transform xplodeTrans;
 
     private void Awake() {
-        xplodeTrans = transform.GetChild(0).transform;
+        xplodeTrans = transform.GetChild(0);
     }
 
     private void Start() {

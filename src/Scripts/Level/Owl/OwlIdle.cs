@@ -30,7 +30,7 @@ public class OwlIdle : MonoBehaviour
 	void PreInstantiateFlyOwl()
 	{
 		string OwlNum = "ItensDeCena/OwlFly"+owlNumber;
-		owlFly = (GameObject) Instantiate( Resources.Load(OwlNum,typeof(GameObject)) ) as GameObject;
+		owlFly = Instantiate( Resources.Load(OwlNum,typeof(GameObject)) ) as GameObject;
 		owlFly.transform.SetParent(this.transform.parent);
 		owlFly.transform.position = this.transform.position;
 		owlFly.SetActive(false);
