@@ -31,7 +31,7 @@ public class LevelConstruct : MonoBehaviour {
 
         //Cria a fase        
         string path             = "Mundo" + worldId +"/Level"+ levelId;
-        GameObject levelCreator = Instantiate(Resources.Load(path, typeof(GameObject))) as GameObject;       
+        Instantiate(Resources.Load(path, typeof(GameObject)));       
         
         GM.SetActive(true);
         

@@ -43,7 +43,6 @@ public class PanelaAndEnemyControll : MonoBehaviour
         audioSource.Play();
         brokenParticles.Play();
         bodyObjInside.bodyType = RigidbodyType2D.Dynamic;
-        TargetDamage td = bodyObjInside.GetComponent<TargetDamage>();
-        td.resistMandragora = false;
+        bodyObjInside.GetComponent<TargetDamage>().resistMandragora = false;
     }    
 }

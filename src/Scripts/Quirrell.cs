@@ -196,15 +196,13 @@ public class Quirrell : MonoBehaviour {
 
 	void AudioVoldemortVapt(){
 		string pathStr = "Sounds/VaptEffect";
-   		AudioClip audioClip = Resources.Load (pathStr , typeof(AudioClip)) as AudioClip;
-   		audioSourceEffect.clip = audioClip;
+   		audioSourceEffect.clip = Resources.Load (pathStr , typeof(AudioClip)) as AudioClip;
 		audioSourceEffect.Play ();	
 	}
 
 	void AudioVoldemortExplode(){
 		string pathStr = "Sounds/ExplodeEnd";
-   		AudioClip audioClip = Resources.Load (pathStr , typeof(AudioClip)) as AudioClip;
-   		audioSourceEffect.clip = audioClip;
+   		audioSourceEffect.clip = Resources.Load (pathStr , typeof(AudioClip)) as AudioClip;
 		audioSourceEffect.Play ();	
 	}
 

@@ -44,8 +44,7 @@ public class Vela : MonoBehaviour
         if(candleIsLive){
             GameObject fire = GetComponentInChildren<ParticleSystem>().gameObject;
             fire.SetActive(false);
-            Vela ownScript = GetComponent<Vela>();
-            ownScript.enabled = false;
+            GetComponent<Vela>().enabled = false;
         }
         candleIsLive = false;
     }

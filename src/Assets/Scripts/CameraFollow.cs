@@ -113,9 +113,7 @@ public class CameraFollow : MonoBehaviour
             float t = currentLerpTime / lerpTime;
 
             Vector3 targetPosition = new Vector3(projectile.position.x, transform.position.y, transform.position.z);
-            Vector3 clampPosition = targetPosition;
-            clampPosition.x = Mathf.Clamp(clampPosition.x, minX, maxX);
-            targetPosition = clampPosition;
+            targetPosition.x = Mathf.Clamp(targetPosition.x, minX, maxX);
             startPos = transform.position;
             transform.position = Vector3.Lerp(startPos, targetPosition, t);
         }
@@ -126,9 +124,8 @@ public class CameraFollow : MonoBehaviour
         {
             if (transform.InverseTransformDirection(ballBody.velocity).y > 0 && _camera.orthographicSize < maxZoom)
             {
-                float temp = _camera.orthographicSize;
                 float amount = Mathf.InverseLerp(0, 200, ballBody.velocity.magnitude);
-                _camera.orthographicSize = Mathf.Lerp(temp, maxZoom - rateIncreaseZoom, amount);
+                _camera.orthographicSize = Mathf.Lerp(_camera.orthographicSize, maxZoom - rateIncreaseZoom, amount);
                 _camera.orthographicSize = Mathf.Clamp(_camera.orthographicSize, minZoom, maxZoom - rateIncreaseZoom);
                 Vector3 posClamp = transform.position;
                 posClamp.x = Mathf.Clamp(transform.position.x, minX, maxX);

@@ -87,8 +87,7 @@ public class Deluminator : MonoBehaviour {
     }
 
     private void TurnOnOfLumin() {
-        bool aux = lumin.gameObject.activeInHierarchy ? false : true;
-        lumin.gameObject.SetActive(aux);
+        lumin.gameObject.SetActive(!lumin.gameObject.activeInHierarchy);
     }
 
 }

@@ -43,9 +43,7 @@ public class Fofo : MonoBehaviour {
 
     private AudioClip GetAudioClip(string audioName) {
         string path = "Sounds/Fofo/" + audioName;
-        AudioClip aux = Resources.Load(path, typeof(AudioClip)) as AudioClip;
-
-        return aux;
+        return Resources.Load(path, typeof(AudioClip)) as AudioClip;
     }
 
     private void StartAnim() {

@@ -9,8 +9,7 @@ public class FofoTriggers : MonoBehaviour {
     }
     private void OnTriggerEnter2D(Collider2D coll) {
         if (coll.CompareTag("Projectile") && !fofo.IsSleeping) {
-            BallDamage aux = coll.GetComponent<BallDamage>();
-            fofo.KillBird(aux, bodyPart);
+            fofo.KillBird(coll.GetComponent<BallDamage>(), bodyPart);
         }
     }
 }

@@ -70,8 +70,7 @@ public class Gaiola : MonoBehaviour {
 
     public void PlayAudioResources(string audioName) {
         string path = "Sounds/Gaiola/" + audioName;
-        AudioClip aux = Resources.Load(path, typeof(AudioClip)) as AudioClip;
-        audioGaiola.clip = aux;
+        audioGaiola.clip = Resources.Load(path, typeof(AudioClip)) as AudioClip;
         audioGaiola.Play();
     }
 

@@ -69,8 +69,7 @@ public class PlayerPrefsManager : MonoBehaviour {
     }
 
     public int GetRecordScore() {       
-        int score = PlayerPrefs.GetInt("Score" + this.WorldId.ToString() + this.LevelId.ToString());        
-        return score;
+        return PlayerPrefs.GetInt("Score" + this.WorldId.ToString() + this.LevelId.ToString());
     }
     #endregion
 
@@ -80,8 +79,7 @@ public class PlayerPrefsManager : MonoBehaviour {
     }
 
     public int GetClassification(int IDLevel) {       
-        int classification = PlayerPrefs.GetInt("Classification" + this.WorldId.ToString() + IDLevel.ToString());        
-        return classification;
+        return PlayerPrefs.GetInt("Classification" + this.WorldId.ToString() + IDLevel.ToString());
     }
     #endregion
 
@@ -92,8 +90,7 @@ public class PlayerPrefsManager : MonoBehaviour {
     }
 
     public int GetBlockLevel(int IDLevel) {
-        int isBlocked = PlayerPrefs.GetInt("BlockLevel" + this.WorldId.ToString() + IDLevel.ToString());  
-        return isBlocked;
+        return PlayerPrefs.GetInt("BlockLevel" + this.WorldId.ToString() + IDLevel.ToString());
     }
     #endregion
 
@@ -112,9 +109,7 @@ public class PlayerPrefsManager : MonoBehaviour {
     }
 
     public int GetBlockWorld(int IDWorld) {
-        int isBlocked = PlayerPrefs.GetInt("BlockLevel" + IDWorld.ToString());
-
-        return isBlocked;
+        return PlayerPrefs.GetInt("BlockLevel" + IDWorld.ToString());
     }
     #endregion
 }

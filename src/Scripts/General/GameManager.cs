@@ -388,8 +388,7 @@ public class GameManager : MonoBehaviour
 
     public bool GetIsRecordVerify()
     {
-        bool answer = scoreManager.IsRecord;
-        return answer;
+        return scoreManager.IsRecord;
     }
 
 
@@ -506,8 +505,7 @@ public class GameManager : MonoBehaviour
     /*****************  GET DATA SCORE MANAGER   *****************/
     public int TotalScoreOfLevel()
     {
-        int score = GetComponent<LevelTotalScore>().AvailableScore;
-        return score;
+        return GetComponent<LevelTotalScore>().AvailableScore;
     }
 
 

@@ -124,8 +124,7 @@ public class FinalPanel : MonoBehaviour {
 
 	public void GetAudioResources(string soundName){
         var path = "Sounds/BGM/" + soundName;
-        AudioClip musicBgResource = Resources.Load (path, typeof(AudioClip)) as AudioClip;
-		audioFinal.clip = musicBgResource;
+		audioFinal.clip = Resources.Load (path, typeof(AudioClip)) as AudioClip;
 	}
 	
 

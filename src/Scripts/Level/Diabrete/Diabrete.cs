@@ -212,8 +212,7 @@ public class Diabrete : MonoBehaviour
 	public void GetAudioResources(string audioName)
 	{
 		string audioPath = "Sounds/Diabrete/"+audioName;
-		AudioClip audio =  Resources.Load(audioPath, typeof(AudioClip)) as AudioClip;
-		audioDiabrete.clip = audio;
+		audioDiabrete.clip = Resources.Load(audioPath, typeof(AudioClip)) as AudioClip;
 	}
 
 

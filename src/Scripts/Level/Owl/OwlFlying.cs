@@ -18,8 +18,7 @@ public class OwlFlying : MonoBehaviour
 
     void RandLerpTime ()
     {
-        float speed = Random.Range(25f,35f);
-        lerpTime = speed;
+        lerpTime = Random.Range(25f,35f);
     }
 
     void RandFinalPosition()
