@@ -12,9 +12,9 @@ public class VisgoTrigger : MonoBehaviour {
     private void OnTriggerEnter2D(Collider2D coll) {
         if (coll.CompareTag("Projectile")) {
             visgoDoDiabo.PlayAtack(1.5f);
-            BallDamage aux = coll.GetComponent<BallDamage>();
-            birdFakeSprite.sprite = aux.damageSprite;
-            aux.StartCoroutine("KillAfter", 0);
+            BallDamage ballDamage = coll.GetComponent<BallDamage>();
+            birdFakeSprite.sprite = ballDamage.damageSprite;
+            ballDamage.StartCoroutine("KillAfter", 0);
             birdFakeSprite.enabled = true;
         }
     }

@@ -326,8 +326,8 @@ public class InventoryNew : MonoBehaviour {
     }
 
     private void UpdateUIBtns(){
-        foreach (HorizontalButtons heritage in horizontalButtons) {
-            heritage.UpdateUI();
+        foreach (HorizontalButtons horizontalButton in horizontalButtons) {
+            horizontalButton.UpdateUI();
         }
     }
 

@@ -28,8 +28,8 @@ public class ItemControll : MonoBehaviour {
     private Animator animator;
 
 
-    public void StartItemControll(Item auxItem){
-        itemDb = auxItem;
+    public void StartItemControll(Item item){
+        itemDb = item;
 
         if(itemDb == null){
             Debug.LogError("Item nao encontrado no DB");
@@ -56,7 +56,7 @@ public class ItemControll : MonoBehaviour {
             StartCoroutine(AnimationLoop());
         }
 
-        InstantiateItemFromResources(auxItem);
+        InstantiateItemFromResources(item);
     }
 
     private void Update()

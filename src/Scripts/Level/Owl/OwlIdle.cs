@@ -29,8 +29,8 @@ public class OwlIdle : MonoBehaviour
 
 	void PreInstantiateFlyOwl()
 	{
-		string OwlNum = "ItensDeCena/OwlFly"+owlNumber;
-		owlFly = Instantiate( Resources.Load(OwlNum,typeof(GameObject)) ) as GameObject;
+		string path = "ItensDeCena/OwlFly"+owlNumber;
+		owlFly = Instantiate( Resources.Load(path,typeof(GameObject)) ) as GameObject;
 		owlFly.transform.SetParent(this.transform.parent);
 		owlFly.transform.position = this.transform.position;
 		owlFly.SetActive(false);

@@ -49,16 +49,16 @@ public class ButtonsLevels : MonoBehaviour {
       
         if (this.buttonId > 1) {
 
-            int isBlocked = playerPrefsManager.GetBlockLevel(this.buttonId);            
+            int isUnlocked = playerPrefsManager.GetBlockLevel(this.buttonId);            
 
-            if(isBlocked != 1) {
+            if(isUnlocked != 1) {
                 this.button.interactable = false;
                 for (int i = 0; i < starsOn.Length; i++) { // Se alterar ordem ou classe, altera script bloqueio                    
                     starsOn[i].transform.parent.GetComponent<Image>().enabled = false;
                 }
 
                 
-            } else if (isBlocked == 1) {
+            } else if (isUnlocked == 1) {
 
                 for (int i = 0; i < starsOn.Length; i++) {
                     starsOn[i].transform.parent.GetComponent<Image>().enabled = true;
