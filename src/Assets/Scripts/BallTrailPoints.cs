@@ -28,7 +28,6 @@ public class BallTrailPoints : MonoBehaviour {
         }        
         currentSizePoint = startSizePoint;
         dots = new Transform[numofDots];
-        currentSizePoint = startSizePoint;
 
         InstantiateDots();
     }

@@ -24,7 +24,7 @@ public class ChapeuAlvoM3L2 : MonoBehaviour {
 			GetComponent<AudioSource>().Play();
 			GameManager.instance.TimerOn ();
 			var spP = coll.GetComponent<SpriteRenderer>().sprite;
-			coll.GetComponent<BallDamage>().StartCoroutine("KillAfter",(0));
+			coll.GetComponent<BallDamage>().StartCoroutine("KillAfter",0);
 			birdFake.SetActive (true);
 			spriteBirdFake.sprite = spP;
 			particles.SetActive (false);

@@ -61,7 +61,7 @@ public class Deluminator : MonoBehaviour {
         audioSource.Play();
     }
     private void OnCollisionEnter2D(Collision2D collision) {
-        if (collision.transform.CompareTag("Projectile") && isAnchored && isAnchored) {
+        if (collision.transform.CompareTag("Projectile") && isAnchored) {
             animator.SetTrigger("open");
             audioSource.Play();
         }

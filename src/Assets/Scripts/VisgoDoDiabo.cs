@@ -72,8 +72,7 @@ public class VisgoDoDiabo : MonoBehaviour {
         animator.SetTrigger("startIdle");
     }
 
-    public void PlayAtack(float time
-    ) {
+    public void PlayAtack(float time) {
         StartCoroutine(Atack(time));
     }
 

@@ -303,7 +303,7 @@ public class GameManager : MonoBehaviour
             ball.GetComponent<BallControll>().enabled = false;
             ball.GetComponent<BallDamage>().enabled = false;
             ball.GetComponent<BallTrailPoints>().enabled = false;
-        };
+        }
     }
 
     bool AllTargetsDestroyed()

@@ -35,7 +35,7 @@ public class PanelGetItem : MonoBehaviour {
     }
 
     IEnumerator DelayToDisablePanel(int timeDelay) {
-        yield return new WaitForSeconds(3);
+        yield return new WaitForSeconds(timeDelay);
         DisableParent();
     }
 

@@ -20,13 +20,13 @@ public class LevelsManager : MonoBehaviour {
 
     private void ChangeBackground() {
         switch (this.worldId) {
-            case (1):
+            case 1:
                 BGWorlds[this.worldId - 1].SetActive(true);
                 break;
-            case (2):
+            case 2:
                 BGWorlds[this.worldId - 1].SetActive(true);
                 break;
-            case (3):
+            case 3:
                 BGWorlds[this.worldId - 1].SetActive(true);
                 break;
 
