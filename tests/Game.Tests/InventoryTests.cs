@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using Xunit;
 using static Session;
 
-// Jobs 10 and 11: collect and keep items; choose, equip and fire them.
+// Collect and keep items; choose, equip and fire them.
 public class InventoryTests {
     static InventoryNew Inventory => Find<InventoryNew>();
 

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static Session;
 
-// Jobs 1-4: title, worlds and levels, progress, building the chosen level.
+// Title, worlds and levels, progress, building the chosen level.
 public class MenuTests {
     [Fact]
     public void TitleOpensThePrivacyPageAndGoesToTheWorlds() {

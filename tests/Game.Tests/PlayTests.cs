@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static Session;
 
-// Jobs 5-9: launch, damage and score, win or lose, camera, pause.
+// Launch, damage and score, win or lose, camera, pause.
 public class PlayTests {
     static Transform Bird(int index) => GM.GetBirdTransform(index);
 

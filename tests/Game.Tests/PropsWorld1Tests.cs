@@ -4,7 +4,7 @@ using Xunit;
 using static Build;
 using static Session;
 
-// Jobs 12-17: the props of world 1 and 2 levels, in the Play scene as their level prefabs hold them.
+// The props of world 1 and 2 levels, in the Play scene as their level prefabs hold them.
 public class PropsWorld1Tests {
     static GameObject Level => GM.GetBirdTransform(0).parent.gameObject;
 

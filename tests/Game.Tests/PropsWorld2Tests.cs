@@ -4,7 +4,7 @@ using Xunit;
 using static Build;
 using static Session;
 
-// Jobs 16-20: cages, the deluminator, and the machines of world 2's levels 8, 9 and 10.
+// Cages, the deluminator, and the machines of world 2's levels 8, 9 and 10.
 public class PropsWorld2Tests {
     static Transform Level => GM.GetBirdTransform(0).parent;
 

@@ -3,7 +3,7 @@ using Xunit;
 using static Build;
 using static Session;
 
-// Jobs 21-24: wizard chess, the sorting hat and doors, the dragon egg, Quirrell and the mirror.
+// Wizard chess, the sorting hat and doors, the dragon egg, Quirrell and the mirror.
 public class PropsWorld3Tests {
     static Transform Level => GM.GetBirdTransform(0).parent;
 

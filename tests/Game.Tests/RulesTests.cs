@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static Session;
 
-// The rules of the classes that the scripts were missing, through the code that calls them.
+// The rules of the score, structures, targets and item database, through the code that calls them.
 public class RulesTests {
     static void Hit(MonoBehaviour target, float speed) {
         Engine.Call(target, "OnCollisionEnter2D", new Collision2D { collider = Find<Collider2D>("Bird0"), relativeVelocity = new Vector2(speed, 0) });
