@@ -3,7 +3,7 @@ using UnityEngine;
 public class CameraFollow : MonoBehaviour
 {
     public Transform ground;
-    [HeaderAttribute("Time to release touch")]
+    [Header("Time to release touch")]
     private float timeToTouh = 1.0f;
     private float lerpTime = 1;
     private float rateIncreaseZoom = 0.05f;

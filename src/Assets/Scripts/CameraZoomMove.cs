@@ -1,6 +1,6 @@
 using UnityEngine;
 public class CameraZoomMove : MonoBehaviour {
-	[HeaderAttribute("Zoom Velocity")]
+	[Header("Zoom Velocity")]
 	public float orthoZoonSpeed;
 	private float minZoom;
 	private float maxZoom;
@@ -9,7 +9,7 @@ public class CameraZoomMove : MonoBehaviour {
 	private float scrollVelocity;
 
 	private bool invertMoveX;
-	[HeaderAttribute("Inertia Velocity")]
+	[Header("Inertia Velocity")]
 	public float impulseMoveForce;
 	private CameraFollow camFollow;
 	private CameraLimits cameraLimits;
